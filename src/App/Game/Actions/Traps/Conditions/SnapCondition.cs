@@ -1,0 +1,3 @@
+namespace App.Game.Actions.Traps.Conditions {
+	public abstract class SnapCondition : Condition {}
+}

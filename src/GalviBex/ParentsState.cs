@@ -1,0 +1,17 @@
+/*
+ * Load states of the parents service: Unknown, Loading, Complete and Error.
+ */
+namespace GalviBex
+{
+	
+	public enum ParentsState
+	{
+		
+		Unknown,
+		Loading,
+		Complete,
+		Error
+		
+	}
+
+}

@@ -1,0 +1,16 @@
+/*
+ * Service modes: Unknown, which is the default, then Local, Debug and Release.
+ */
+namespace GalviBex
+{
+	public enum ServiceMode
+	{
+
+		Unknown,
+		Local,
+		Debug,
+		Release
+
+	}
+
+}

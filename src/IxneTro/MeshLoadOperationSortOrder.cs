@@ -1,0 +1,15 @@
+/*
+ * Sort order for mesh load operations; Descending is the default value.
+ */
+namespace IxneTro
+{
+
+	public enum MeshLoadOperationSortOrder
+	{
+
+		Descending,
+		Ascending
+        
+	}
+
+}

@@ -1,0 +1,17 @@
+/*
+ * Mesh load operation states: Unknown, Running, Cancelled and Done.
+ */
+namespace IxneTro
+{
+
+	public enum MeshLoadOperationState
+	{
+
+		Unknown,
+		Running,
+		Cancelled,
+		Done
+        
+	}
+
+}

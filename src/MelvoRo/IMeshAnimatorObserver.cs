@@ -1,0 +1,16 @@
+/*
+ * Callbacks for a MeshAnimator's jump, play and stop events, each passing the animator.
+ */
+namespace MelvoRo
+{	
+
+	public interface IMeshAnimatorObserver
+	{
+		
+		void OnMeshAnimatorJump(MeshAnimator animator);
+		void OnMeshAnimatorPlay(MeshAnimator animator);
+		void OnMeshAnimatorStop(MeshAnimator animator);		
+		
+	}
+	
+}

@@ -1,0 +1,14 @@
+/*
+ * Playback direction: Forward, which is the default, or Reverse.
+ */
+namespace MelvoRo
+{
+
+	public enum MeshAnimatorDirection
+	{
+
+		Forward,
+		Reverse
+
+	}
+}

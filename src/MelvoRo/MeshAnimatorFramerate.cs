@@ -1,0 +1,14 @@
+/*
+ * Frame rate mode: Variable, which is the default, or Fixed.
+ */
+namespace MelvoRo
+{
+
+	public enum MeshAnimatorFramerate
+	{
+
+		Variable,
+		Fixed
+
+	}
+}

@@ -1,0 +1,15 @@
+/*
+ * Multiplexer states: Unknown, then Generate, then Ready.
+ */
+namespace MelvoRo
+{
+	public enum MeshAnimatorMultiplexerState
+	{
+
+		Unknown,
+		Generate,
+		Ready
+
+	}
+
+}

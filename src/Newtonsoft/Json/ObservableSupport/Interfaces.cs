@@ -1,0 +1,24 @@
+namespace Newtonsoft.Json.ObservableSupport
+{
+    /// <summary>
+    /// Notifies clients that a collection has been changed.
+    /// </summary>
+    public interface INotifyCollectionChanged
+    {
+        /// <summary>
+        /// Occurs when the collection changed.
+        /// </summary>
+        event NotifyCollectionChangedEventHandler CollectionChanged;
+    }
+
+    /// <summary>
+    /// Notifies clients that a property value is changing. 
+    /// </summary>
+    public interface INotifyPropertyChanging
+    {
+        /// <summary>
+        /// Occurs when a property value is changing. 
+        /// </summary>
+        event PropertyChangingEventHandler PropertyChanging;
+    }
+}
