@@ -1,6 +1,7 @@
 /*
  * Callbacks for a MeshAnimator's jump, play and stop events, each passing the animator.
  */
+using MeshAnimator = IxneTro.MeshAnimator;
 namespace MelvoRo
 {	
 

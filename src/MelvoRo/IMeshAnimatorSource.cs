@@ -1,6 +1,7 @@
 /*
  * Supplies a MeshAnimation through a read-only Animation property.
  */
+using MeshAnimation = IxneTro.MeshAnimationAsset;
 namespace MelvoRo
 {
 	

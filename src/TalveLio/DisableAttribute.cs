@@ -35,6 +35,11 @@ namespace TalveLio
 
 		public DisableAttribute(Type type, string callbackMethodName, int indent = 0, bool hide = false)
 		{
+			Indent = indent;
+			HideWhenDisabled = hide;
+			System.Reflection.MethodInfo method = type != null && callbackMethodName != null ? type.GetMethod(callbackMethodName, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic) : null;
+			IsDisabled = method != null ? (DisableCallback)Delegate.CreateDelegate(typeof(DisableCallback), method, false) : null;
+			IsDisabled = IsDisabled ?? DefaultIsDisabled;
 		}
 		
 		/// <summary>

@@ -50,7 +50,7 @@ namespace TalveLio
 
             set
             {
-
+                m_AssetGuid = value;
             }
         }
 
@@ -63,7 +63,7 @@ namespace TalveLio
 
             set
             {
-
+                m_AssetPath = value;
             }
         }
 
@@ -76,7 +76,7 @@ namespace TalveLio
 
             set
             {
-
+                m_ResourcePath = value;
             }
         }
 

@@ -245,7 +245,7 @@ namespace App.Game.Actions.Concrete
 		
 		public void Ready()
 		{
-			if (State == FireworkState.Initial || State == FireworkState.Complete) {
+			if (State == FireworkState.Unknown || State == FireworkState.Complete) {
 				State = FireworkState.Ready;
 			}
 			else {

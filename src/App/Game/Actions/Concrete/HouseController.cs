@@ -3,7 +3,6 @@ using Debug = UnityEngine.Debug;
 using IxneTro;
 using UnityEngine;
 using JalteTra;
-using SagoRandom;
 using App.Game.Actions.Traps;
 
 namespace App.Game.Actions.Concrete

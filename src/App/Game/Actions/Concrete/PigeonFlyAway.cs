@@ -1,6 +1,5 @@
 using App.Game.Triggers;
 using IxneTro;
-using IxneTro.Extensions;
 using System.Collections;
 using UnityEngine;
 

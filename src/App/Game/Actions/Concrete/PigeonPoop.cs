@@ -1,5 +1,4 @@
 using IxneTro;
-using IxneTro.Extensions;
 using System;
 using System.Collections;
 using UnityEngine;

@@ -3,7 +3,6 @@ namespace App.Game.Actions.Traps
   using App.Game.Actions.Traps.Conditions;
   using App.Game.Flows;
   using IxneTro;
-  using SagoMath;
   using System.Collections;
   using System.Collections.Generic;
   using UnityEngine;

@@ -2,7 +2,6 @@ using App.Game.Flows;
 using IxneTro;
 using UnityEngine;
 using PelneTra;
-using SagoMath;
 
 namespace App.Game.Actions.Traps
 {

@@ -4,7 +4,6 @@ using System;
 using IxneTro;
 using UnityEngine;
 using JalteTra;
-using SagoRandom;
 using App.Game.Actions.Traps;
 
 namespace App.Game.Actions.Concrete.CarrotCopter

@@ -1,0 +1,16 @@
+// Stand-in for the Unity engine's editor gizmos: nothing is drawn.
+namespace UnityEngine
+{
+	public static class Gizmos
+	{
+		public static Color color { get; set; }
+
+		public static void DrawWireSphere(Vector3 center, float radius)
+		{
+		}
+
+		public static void DrawLine(Vector3 from, Vector3 to)
+		{
+		}
+	}
+}
