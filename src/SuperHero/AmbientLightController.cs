@@ -178,6 +178,9 @@ namespace SuperHero
             m_CloudMaterial.color = cloudEndColor;
             m_Intensity = end;
             m_IntensityUnderground = end;
+            m_IntensityPlayer = end;
+
+            Apply();
         }
 
         protected IEnumerator TransitionUnderground(FadeType type)
@@ -225,6 +228,8 @@ namespace SuperHero
 
             m_Intensity = endAboveGround;
             m_IntensityUnderground = endBelowGround;
+
+            Apply();
         }
         #endregion
     }

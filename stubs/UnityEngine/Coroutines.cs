@@ -64,7 +64,7 @@ namespace UnityEngine
 		{
 			if (routine == null || owner.m_Destroyed || !owner.gameObject.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+				Debug.LogError("Coroutine couldn't be started on '" + owner.name + "': " + (routine == null ? "no routine" : "the game object is inactive or destroyed"));
 				return null;
 			}
 			Coroutine coroutine = new Coroutine(owner, routine, name);

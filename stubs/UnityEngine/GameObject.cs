@@ -387,7 +387,7 @@ namespace UnityEngine
 		{
 			foreach (FieldInfo field in type.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
-				if (field.IsInitOnly || (field.Attributes & FieldAttributes.NotSerialized) != 0 || !IsSerializable(field.FieldType)) continue;
+				if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute), false) || !IsSerializable(field.FieldType)) continue;
 				if (!allFields && !field.IsPublic && !field.IsDefined(typeof(SerializeField), true)) continue;
 				field.SetValue(clone, CloneValue(field.GetValue(original), map, depth));
 			}

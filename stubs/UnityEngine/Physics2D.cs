@@ -45,7 +45,6 @@ namespace UnityEngine
 
 		private Vector2 m_Force;
 		private float m_Rotation;
-		private float? m_RestY;
 
 		public Rigidbody2D()
 		{
@@ -78,7 +77,7 @@ namespace UnityEngine
 		}
 
 		// There are no joints or ground colliders: a body inside another body's hierarchy rides along
-		// with it and only turns, and a top body does not sink below the height it started at.
+		// with it and only turns.
 		private void Step(float dt)
 		{
 			if (angularVelocity != 0f) rotation += angularVelocity * dt;
@@ -88,15 +87,8 @@ namespace UnityEngine
 
 			Vector2 v = velocity + (m_Force / mass + Physics2D.gravity * gravityScale) * dt;
 			v *= 1f / (1f + drag * dt);
-			Vector2 p = position + v * dt;
-			m_RestY = m_RestY ?? position.y;
-			if (p.y < m_RestY.Value)
-			{
-				p.y = m_RestY.Value;
-				v.y = Mathf.Max(v.y, 0f);
-			}
 			velocity = v;
-			position = p;
+			position += v * dt;
 		}
 
 		internal static void StepAll(float dt)

@@ -29,7 +29,7 @@ namespace App.Game.Audio
         // Global sound
         if (transform == null)
         {
-          sourceController.GetComponent<Transform>().parent = null;
+          sourceController.GetComponent<Transform>().parent = GetComponent<Transform>();
           sourceController.GetComponent<Transform>().localPosition = Vector3.zero;
           sourceController.GetComponent<Transform>().localRotation = Quaternion.identity;
           sourceController.GetComponent<Transform>().localScale = Vector3.one;

@@ -86,6 +86,11 @@ namespace App.Game.Environment {
       LowPassFilterFactor = (1.0f / 60.0f) / 1.0f;
       LowPassValue = Input.acceleration;
     }
+    protected void Update() {
+      if ((Input.acceleration - LowPassFilter()).sqrMagnitude > ShakeAllowance) {
+        SwitchPower();
+      }
+    }
     
     // Internal
     protected Vector3 LowPassFilter() {

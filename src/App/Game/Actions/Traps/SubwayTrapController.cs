@@ -46,6 +46,12 @@ namespace App.Game.Actions.Traps
 			base.OnMeshAnimatorStop(animator);
 		}
 
+		public override void OnStateDidChange()
+		{
+			base.OnStateDidChange();
+			PlayerController.IsInSubway = State == TrapState.Trapped || (State == TrapState.Done && PlayerController.State == Players.PlayerState.Trapped);
+		}
+
 #endregion
 	}
 }

@@ -1,0 +1,205 @@
+// Scene parts for cars, ambient light, audio and the visual helpers, built as the game's scene holds them.
+using System.Reflection;
+using App.Game;
+using App.Game.Actions;
+using App.Game.Audio;
+using App.Game.Cameras;
+using App.Game.Cars;
+using App.Game.Environment;
+using App.Game.Triggers;
+using IxneTro;
+using JalteTra;
+using SuperHero;
+using UnityEngine;
+
+namespace Example
+{
+	public static class AmbienceScenes
+	{
+		public const float StreetY = 6.4f;
+
+		// Sets a serialized field, as the scene file does.
+		public static void Set(object target, string field, object value)
+		{
+			for (System.Type type = target.GetType(); type != null; type = type.BaseType)
+			{
+				FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (info != null)
+				{
+					info.SetValue(target, value);
+					return;
+				}
+			}
+			throw new System.MissingFieldException(target.GetType().Name, field);
+		}
+
+		// Holds a car body at the height it was built at with a damped spring, as its wheels on the road do in the
+		// game: the stand-in's 2D physics has neither wheel joints nor ground (the car's builder turns its gravity off).
+		public class Suspension : MonoBehaviour
+		{
+			public float Stiffness = 60f;
+			public float Damping = 4f;
+			float m_RestY;
+			Rigidbody2D m_Body;
+
+			void Awake()
+			{
+				m_Body = GetComponent<Rigidbody2D>();
+				m_RestY = m_Body.position.y;
+			}
+
+			void Update()
+			{
+				float force = (m_RestY - m_Body.position.y) * Stiffness - m_Body.velocity.y * Damping;
+				m_Body.AddForce(Vector2.up * force * m_Body.mass);
+			}
+		}
+
+		// A car on the street at x: body, wheels, horn and a touch box. Cars look ahead with the scene camera.
+		public static Car Car(Transform actions, string name, float x)
+		{
+			Transform camera = actions.root.Find("Contents/CameraController/Camera");
+			if (!camera.GetComponent<SceneCamera>()) camera.gameObject.AddComponent<SceneCamera>();
+
+			GameObject car = Art.Child(actions, name, new Vector3(x, StreetY + 0.5f, 0f));
+			car.AddComponent<Rigidbody2D>().gravityScale = 0f;
+			car.AddComponent<Suspension>();
+			AudioSource horn = car.AddComponent<AudioSource>();
+			horn.playOnAwake = false;
+			horn.clip = Art.Clip("Horn", 0.5f);
+			Quad(car.transform, "CarBody", Vector3.zero, 1.6f, 1f);
+			Art.Child(car.transform, "BackWheel", new Vector3(-0.5f, -0.5f, 0f)).AddComponent<Rigidbody2D>();
+			Art.Child(car.transform, "FrontWheel", new Vector3(0.5f, -0.5f, 0f)).AddComponent<Rigidbody2D>();
+			GameObject touch = Art.Child(car.transform, "Touch", Vector3.zero);
+			BoxCollider box = touch.AddComponent<BoxCollider>();
+			box.size = new Vector3(1.6f, 1f, 1f);
+			box.isTrigger = true;
+			touch.AddComponent<TouchTrigger>();
+			touch.AddComponent<CarTouchTrigger>();
+			return car.AddComponent<Car>();
+		}
+
+		// A traffic light at x whose box on the "CarObstacle" layer stands across the street while it is red.
+		public static TrafficLight TrafficLight(Transform actions, float x)
+		{
+			GameObject light = Art.Child(actions, "TrafficLight", new Vector3(x, StreetY + 1.5f, 0f));
+			light.layer = LayerMask.NameToLayer("CarObstacle");
+			light.AddComponent<BoxCollider2D>().size = new Vector2(0.2f, 3f);
+			TrafficLight trafficLight = light.AddComponent<TrafficLight>();
+			Set(trafficLight, "m_GreenLight", Quad(light.transform, "Green", new Vector3(0f, 0.4f, 0f), 0.3f, 0.3f).GetComponent<MeshRenderer>());
+			Set(trafficLight, "m_YellowLight", Quad(light.transform, "Yellow", new Vector3(0f, 0.8f, 0f), 0.3f, 0.3f).GetComponent<MeshRenderer>());
+			Set(trafficLight, "m_RedLight", Quad(light.transform, "Red", new Vector3(0f, 1.2f, 0f), 0.3f, 0.3f).GetComponent<MeshRenderer>());
+			return trafficLight;
+		}
+
+		// The power and ambient light controllers on the scene's root, the underground threshold at thresholdY, and
+		// the music's low-pass filter with its underground watch (on the music's object, beside the player).
+		public static AmbientLightController Light(Transform actions, float thresholdY)
+		{
+			GameObject root = actions.root.gameObject;
+			root.AddComponent<PowerController>();
+			AmbientLightController light = root.AddComponent<AmbientLightController>();
+			Set(light, "m_ChangeDuration", 0.45f);
+			Set(light, "m_MaxAlpha", 1f);
+			Set(light, "m_MinAlpha", 0.25f);
+			Set(light, "m_CloudMaterial", new Material((Shader)null) { name = "Clouds" });
+			Set(light, "m_PowerOnCloudColour", Color.white);
+			Set(light, "m_PowerOffCloudColour", new Color(0.2f, 0.2f, 0.4f, 1f));
+			Set(light, "m_Intensity", 1f);
+			Transform threshold = Art.Child(actions, "UndergroundThreshold", new Vector3(0f, thresholdY, 0f)).transform;
+			Set(root.AddComponent<UndergroundTransitionController>(), "m_TransitionThreshold", threshold);
+			GameObject music = actions.root.Find("Contents/MusicController").gameObject;
+			music.AddComponent<AudioLowPassFilter>();
+			Set(music.AddComponent<UndergroundAudioTransitionController>(), "m_TransitionThreshold", threshold);
+			return light;
+		}
+
+		// An animated prop whose frame `index` plays `clip`; with an outside radius its sounds fade with the player's
+		// distance (PlayerProximityMeshAudioPlayer), without one they play as they are (MeshAudioPlayer).
+		public static MeshAnimator SoundProp(Transform actions, string name, Vector3 position, int index, AudioClip clip, float insideRadius = 0f, float outsideRadius = 0f)
+		{
+			MeshAnimator animator = Art.Animator(actions, name, 10);
+			animator.transform.position = position;
+			animator.AnimationAsset.Audio = new MeshAnimationAudio();
+			animator.AnimationAsset.Audio.SetAudioClips(index, new[] { clip });
+			if (outsideRadius <= 0f)
+			{
+				animator.gameObject.AddComponent<MeshAudioPlayer>();
+				return animator;
+			}
+			PlayerProximityMeshAudioPlayer player = animator.gameObject.AddComponent<PlayerProximityMeshAudioPlayer>();
+			Set(player, "m_InsideRadius", insideRadius);
+			Set(player, "m_OutsideRadius", outsideRadius);
+			return animator;
+		}
+
+		// A looping sound that plays near the player.
+		public static AudioSource ProximityLoop(Transform actions, Vector3 position)
+		{
+			GameObject loop = Art.Child(actions, "ProximityLoop", position);
+			AudioSource source = loop.AddComponent<AudioSource>();
+			source.clip = Art.Clip("Loop", 2f);
+			source.loop = true;
+			source.playOnAwake = false;
+			loop.AddComponent<PlayerProximityAudioPlayer>();
+			return source;
+		}
+
+		// One of each visual helper as the scene holds them, under Actions: "Sparks" (particles pinned to the y axis),
+		// "Facade" (renderers under FixMaterials, "Bad" swapped for "Good"), "Spotlight" (gradient quad), "Window" (glow
+		// pulse, in view) and "FarWindow" (out of view), "Seam" (at z = 15), "Lamp" (a street lamp and its glow, with the
+		// power controllers on the root) and, when the scene has its house, the house bobbing as a Wrap item.
+		public static void VisualHelpers(Transform actions)
+		{
+			Light(actions, 0f);
+			GameObject sparks = Art.Child(actions, "Sparks", new Vector3(12f, 8f, 0f));
+			sparks.AddComponent<ParticleSystem>();
+			Set(sparks.AddComponent<ConstrainParticleRotationAxis>(), "m_Axis", ConstrainParticleRotationAxis.Axis.Y);
+
+			GameObject facade = Art.Child(actions, "Facade", new Vector3(8f, 9f, 1f));
+			FixMaterials fix = facade.AddComponent<FixMaterials>();
+			Set(fix, "m_BadMaterials", new[] { "Bad" });
+			Set(fix, "m_ReplacementMatertial", new Material((Shader)null) { name = "Good" });
+			Quad(facade.transform, "Bricks", Vector3.zero, 2f, 2f).GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "Bad" };
+			Quad(facade.transform, "Door", Vector3.down, 1f, 1f).GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "Wood" };
+
+			SetCitySpotlightColours spotlight = Quad(actions, "Spotlight", new Vector3(16f, 10f, 2f), 1f, 4f).AddComponent<SetCitySpotlightColours>();
+			Set(spotlight, "m_Top", new Color(1f, 1f, 0.5f, 0f));
+			Set(spotlight, "m_Bottom", Color.yellow);
+			Material glass = new Material((Shader)null) { name = "Glass" };
+			Quad(actions, "Window", new Vector3(14f, 9f, 1f), 1f, 1f).AddComponent<WindowGlowPulse>().GetComponent<MeshRenderer>().sharedMaterial = glass;
+			Quad(actions, "FarWindow", new Vector3(40f, 9f, 1f), 1f, 1f).AddComponent<WindowGlowPulse>().GetComponent<MeshRenderer>().sharedMaterial = glass;
+			Art.Child(actions, "Seam", new Vector3(20f, 9f, 15f)).AddComponent<SeamHelper>();
+
+			GameObject lamp = Quad(actions, "Lamp", new Vector3(10f, StreetY + 1.5f, 0f), 0.3f, 3f);
+			StreetLamp streetLamp = lamp.AddComponent<StreetLamp>();
+			Set(streetLamp, "m_OnState", Art.Asset(1));
+			Set(streetLamp, "m_OffState", Art.Asset(1));
+			lamp.AddComponent<PowerObserver>();
+			Quad(lamp.transform, "Glow", new Vector3(0f, 1.5f, 0f), 1f, 1f).AddComponent<StreetLampGlow>();
+
+			Transform house = actions.Find("House");
+			if (house)
+			{
+				house.gameObject.AddComponent<Wrap>();
+				ActionBob bob = house.gameObject.AddComponent<ActionBob>();
+				Set(bob, "m_Amplitude", 0.1f);
+				Set(bob, "m_Rotation", 3f);
+				Set(bob, "m_Speed", 0.02f);
+			}
+		}
+
+		public static AudioSet.Entry Entry(string key, float seconds, bool loop, float volume = 1f)
+		{
+			return new AudioSet.Entry { Key = key, Clips = new[] { Art.Clip(key, seconds), Art.Clip(key + "2", seconds) }, Loop = loop, Volume = volume };
+		}
+
+		public static GameObject Quad(Transform parent, string name, Vector3 localPosition, float width, float height)
+		{
+			GameObject quad = Art.Child(parent, name, localPosition);
+			quad.AddComponent<MeshFilter>().sharedMesh = Art.Quad(width, height);
+			quad.AddComponent<MeshRenderer>();
+			return quad;
+		}
+	}
+}
