@@ -50,6 +50,7 @@ namespace Example
 			cameraController.AddComponent<CameraController>();
 			GameObject camera = Art.Child(cameraController.transform, "Camera", Vector3.zero);
 			camera.AddComponent<Camera>();
+			camera.AddComponent<SceneCamera>();
 			GameObject home = Quad(camera.transform, "HomeButton", new Vector3(-1.3f, 0.95f, 2f), 0.3f);
 			Box(home, new Vector3(0.3f, 0.3f, 0.1f));
 			home.AddComponent<HomeButton>();

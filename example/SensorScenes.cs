@@ -37,7 +37,8 @@ namespace Example
 			return controller;
 		}
 
-		// A portal: the "Disappear" and "Appear" flows (an idle loop and one element each) and the hint.
+		// A portal: the "Disappear" and "Appear" flows (an idle loop and one element each, released at hit frame 5)
+		// and the hint at the disappear side (its shape authored in design pixels).
 		public static PortalController Portal(Transform parent, Vector3 disappear, Vector3 appear)
 		{
 			GameObject portal = Art.Child(parent, "Portal", Vector3.zero);
@@ -48,8 +49,9 @@ namespace Example
 				Art.Animator(flow, "Idle", 20, 1f, 2f, -1);
 				GameScene.Element(flow, "Element1", 10, Vector3.zero).GetComponentInChildren<PlayerBlocking>().ExitFrame = 5;
 			}
-			GameObject shape = Art.Child(Art.Child(portal.transform, "Hint", disappear).transform, "Shape", Vector3.zero);
-			shape.transform.parent.gameObject.AddComponent<Hint>();
+			GameObject hint = Art.Child(portal.transform, "Hint", disappear);
+			hint.AddComponent<Hint>();
+			GameObject shape = Art.Child(hint.transform, "Shape", Vector3.zero);
 			shape.AddComponent<MeshFilter>().mesh = Art.Quad(100f, 100f);
 			shape.AddComponent<HintShape>();
 			return controller;
@@ -60,9 +62,6 @@ namespace Example
 		// each x of `stops`.
 		public static Subway SubwayLine(Transform parent, Vector3 position, params float[] stops)
 		{
-			Transform camera = parent.root.Find("Contents/CameraController/Camera");
-			if (!camera.GetComponent<SceneCamera>()) camera.gameObject.AddComponent<SceneCamera>();
-
 			GameObject subway = Art.Child(parent, "Subway", position);
 			Subway controller = subway.AddComponent<Subway>();
 			subway.AddComponent<Wrap>();

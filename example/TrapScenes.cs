@@ -92,15 +92,15 @@ namespace Example
 
 			Transform props = Art.Child(actions, "Powered", position + new Vector3(-2f, 2f, 0f)).transform;
 			AmbienceScenes.Quad(Prop<StreetLamp>(props, true).transform, "Glow", Vector3.up, 0.5f, 0.5f).AddComponent<StreetLampGlow>();
-			AmbienceScenes.Set(Prop<Window>(props, true), "m_FlipBetweenOnAndOff", false);
+			Set(Prop<Window>(props, true), "m_FlipBetweenOnAndOff", false);
 			Prop<NeonSign>(props, true);
 			Prop<Entrance>(props, true);
 			Prop<JacksHouse>(props, true);
 			Prop<PowerOutageBulb>(props, false);
-			AmbienceScenes.Set(Prop<StarTwinkle>(props, false), "m_Powered", true);
+			Set(Prop<StarTwinkle>(props, false), "m_Powered", true);
 			CitySpotlightRotation spotlight = Prop<CitySpotlightRotation>(props, false);
-			AmbienceScenes.Set(spotlight, "m_Duration", 4f);
-			AmbienceScenes.Set(spotlight, "m_MaxRotation", 20f);
+			Set(spotlight, "m_Duration", 4f);
+			Set(spotlight, "m_MaxRotation", 20f);
 			return trap;
 		}
 
@@ -110,8 +110,8 @@ namespace Example
 			T powered = prop.AddComponent<T>();
 			if (states)
 			{
-				AmbienceScenes.Set(powered, "m_OnState", Art.Asset(1));
-				AmbienceScenes.Set(powered, "m_OffState", Art.Asset(1));
+				Set(powered, "m_OnState", Art.Asset(1));
+				Set(powered, "m_OffState", Art.Asset(1));
 			}
 			prop.AddComponent<PowerObserver>();
 			return powered;

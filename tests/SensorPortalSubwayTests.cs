@@ -82,7 +82,7 @@ namespace Game.Tests
 			Assert.InRange(GameScene.Player.transform.position.x, appear.x - 0.1f, appear.x + 0.1f);
 		}
 
-		// The subway under the player's reach at x 16; its station's stops at x 4 (beyond the world's right edge) and 26.
+		// The subway at x 16, within the player's reach, and its station's stops at the given x.
 		static Subway LoadSubway(params float[] stops)
 		{
 			Subway subway = null;
@@ -102,6 +102,7 @@ namespace Game.Tests
 		[Fact]
 		public void J15_SubwayRidesFromOneStopToTheNextAndATapContinues()
 		{
+			// Stop 1 comes first, then stop 0 beyond the world's right edge (52 = 4 + 48).
 			Subway subway = LoadSubway(4f, 26f);
 			SubwayTrapController trap = subway.GetComponentInChildren<SubwayTrapController>();
 			CreatureSensorController[] creatures = subway.GetComponentsInChildren<CreatureSensorController>();
