@@ -1,9 +1,7 @@
 // Scene parts for cars, ambient light, audio and the visual helpers, built as the game's scene holds them.
-using System.Reflection;
 using App.Game;
 using App.Game.Actions;
 using App.Game.Audio;
-using App.Game.Cameras;
 using App.Game.Cars;
 using App.Game.Environment;
 using App.Game.Triggers;
@@ -18,27 +16,11 @@ namespace Example
 	{
 		public const float StreetY = 6.4f;
 
-		// Sets a serialized field, as the scene file does.
-		public static void Set(object target, string field, object value)
-		{
-			for (System.Type type = target.GetType(); type != null; type = type.BaseType)
-			{
-				FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (info != null)
-				{
-					info.SetValue(target, value);
-					return;
-				}
-			}
-			throw new System.MissingFieldException(target.GetType().Name, field);
-		}
-
 		// Holds a car body at the height it was built at with a damped spring, as its wheels on the road do in the
 		// game: the stand-in's 2D physics has neither wheel joints nor ground (the car's builder turns its gravity off).
 		public class Suspension : MonoBehaviour
 		{
-			public float Stiffness = 60f;
-			public float Damping = 4f;
+			const float Stiffness = 60f, Damping = 4f;
 			float m_RestY;
 			Rigidbody2D m_Body;
 
@@ -55,12 +37,9 @@ namespace Example
 			}
 		}
 
-		// A car on the street at x: body, wheels, horn and a touch box. Cars look ahead with the scene camera.
+		// A car on the street at x: body, wheels, horn and a touch box.
 		public static Car Car(Transform actions, string name, float x)
 		{
-			Transform camera = actions.root.Find("Contents/CameraController/Camera");
-			if (!camera.GetComponent<SceneCamera>()) camera.gameObject.AddComponent<SceneCamera>();
-
 			GameObject car = Art.Child(actions, name, new Vector3(x, StreetY + 0.5f, 0f));
 			car.AddComponent<Rigidbody2D>().gravityScale = 0f;
 			car.AddComponent<Suspension>();
@@ -86,9 +65,9 @@ namespace Example
 			light.layer = LayerMask.NameToLayer("CarObstacle");
 			light.AddComponent<BoxCollider2D>().size = new Vector2(0.2f, 3f);
 			TrafficLight trafficLight = light.AddComponent<TrafficLight>();
-			Set(trafficLight, "m_GreenLight", Quad(light.transform, "Green", new Vector3(0f, 0.4f, 0f), 0.3f, 0.3f).GetComponent<MeshRenderer>());
-			Set(trafficLight, "m_YellowLight", Quad(light.transform, "Yellow", new Vector3(0f, 0.8f, 0f), 0.3f, 0.3f).GetComponent<MeshRenderer>());
-			Set(trafficLight, "m_RedLight", Quad(light.transform, "Red", new Vector3(0f, 1.2f, 0f), 0.3f, 0.3f).GetComponent<MeshRenderer>());
+			Art.Set(trafficLight, "m_GreenLight", Quad(light.transform, "Green", new Vector3(0f, 0.4f, 0f), 0.3f, 0.3f).GetComponent<MeshRenderer>());
+			Art.Set(trafficLight, "m_YellowLight", Quad(light.transform, "Yellow", new Vector3(0f, 0.8f, 0f), 0.3f, 0.3f).GetComponent<MeshRenderer>());
+			Art.Set(trafficLight, "m_RedLight", Quad(light.transform, "Red", new Vector3(0f, 1.2f, 0f), 0.3f, 0.3f).GetComponent<MeshRenderer>());
 			return trafficLight;
 		}
 
@@ -99,18 +78,18 @@ namespace Example
 			GameObject root = actions.root.gameObject;
 			root.AddComponent<PowerController>();
 			AmbientLightController light = root.AddComponent<AmbientLightController>();
-			Set(light, "m_ChangeDuration", 0.45f);
-			Set(light, "m_MaxAlpha", 1f);
-			Set(light, "m_MinAlpha", 0.25f);
-			Set(light, "m_CloudMaterial", new Material((Shader)null) { name = "Clouds" });
-			Set(light, "m_PowerOnCloudColour", Color.white);
-			Set(light, "m_PowerOffCloudColour", new Color(0.2f, 0.2f, 0.4f, 1f));
-			Set(light, "m_Intensity", 1f);
+			Art.Set(light, "m_ChangeDuration", 0.45f);
+			Art.Set(light, "m_MaxAlpha", 1f);
+			Art.Set(light, "m_MinAlpha", 0.25f);
+			Art.Set(light, "m_CloudMaterial", new Material((Shader)null) { name = "Clouds" });
+			Art.Set(light, "m_PowerOnCloudColour", Color.white);
+			Art.Set(light, "m_PowerOffCloudColour", new Color(0.2f, 0.2f, 0.4f, 1f));
+			Art.Set(light, "m_Intensity", 1f);
 			Transform threshold = Art.Child(actions, "UndergroundThreshold", new Vector3(0f, thresholdY, 0f)).transform;
-			Set(root.AddComponent<UndergroundTransitionController>(), "m_TransitionThreshold", threshold);
+			Art.Set(root.AddComponent<UndergroundTransitionController>(), "m_TransitionThreshold", threshold);
 			GameObject music = actions.root.Find("Contents/MusicController").gameObject;
 			music.AddComponent<AudioLowPassFilter>();
-			Set(music.AddComponent<UndergroundAudioTransitionController>(), "m_TransitionThreshold", threshold);
+			Art.Set(music.AddComponent<UndergroundAudioTransitionController>(), "m_TransitionThreshold", threshold);
 			return light;
 		}
 
@@ -128,8 +107,8 @@ namespace Example
 				return animator;
 			}
 			PlayerProximityMeshAudioPlayer player = animator.gameObject.AddComponent<PlayerProximityMeshAudioPlayer>();
-			Set(player, "m_InsideRadius", insideRadius);
-			Set(player, "m_OutsideRadius", outsideRadius);
+			Art.Set(player, "m_InsideRadius", insideRadius);
+			Art.Set(player, "m_OutsideRadius", outsideRadius);
 			return animator;
 		}
 
@@ -154,18 +133,18 @@ namespace Example
 			Light(actions, 0f);
 			GameObject sparks = Art.Child(actions, "Sparks", new Vector3(12f, 8f, 0f));
 			sparks.AddComponent<ParticleSystem>();
-			Set(sparks.AddComponent<ConstrainParticleRotationAxis>(), "m_Axis", ConstrainParticleRotationAxis.Axis.Y);
+			Art.Set(sparks.AddComponent<ConstrainParticleRotationAxis>(), "m_Axis", ConstrainParticleRotationAxis.Axis.Y);
 
 			GameObject facade = Art.Child(actions, "Facade", new Vector3(8f, 9f, 1f));
 			FixMaterials fix = facade.AddComponent<FixMaterials>();
-			Set(fix, "m_BadMaterials", new[] { "Bad" });
-			Set(fix, "m_ReplacementMatertial", new Material((Shader)null) { name = "Good" });
+			Art.Set(fix, "m_BadMaterials", new[] { "Bad" });
+			Art.Set(fix, "m_ReplacementMatertial", new Material((Shader)null) { name = "Good" });
 			Quad(facade.transform, "Bricks", Vector3.zero, 2f, 2f).GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "Bad" };
 			Quad(facade.transform, "Door", Vector3.down, 1f, 1f).GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "Wood" };
 
 			SetCitySpotlightColours spotlight = Quad(actions, "Spotlight", new Vector3(16f, 10f, 2f), 1f, 4f).AddComponent<SetCitySpotlightColours>();
-			Set(spotlight, "m_Top", new Color(1f, 1f, 0.5f, 0f));
-			Set(spotlight, "m_Bottom", Color.yellow);
+			Art.Set(spotlight, "m_Top", new Color(1f, 1f, 0.5f, 0f));
+			Art.Set(spotlight, "m_Bottom", Color.yellow);
 			Material glass = new Material((Shader)null) { name = "Glass" };
 			Quad(actions, "Window", new Vector3(14f, 9f, 1f), 1f, 1f).AddComponent<WindowGlowPulse>().GetComponent<MeshRenderer>().sharedMaterial = glass;
 			Quad(actions, "FarWindow", new Vector3(40f, 9f, 1f), 1f, 1f).AddComponent<WindowGlowPulse>().GetComponent<MeshRenderer>().sharedMaterial = glass;
@@ -173,8 +152,8 @@ namespace Example
 
 			GameObject lamp = Quad(actions, "Lamp", new Vector3(10f, StreetY + 1.5f, 0f), 0.3f, 3f);
 			StreetLamp streetLamp = lamp.AddComponent<StreetLamp>();
-			Set(streetLamp, "m_OnState", Art.Asset(1));
-			Set(streetLamp, "m_OffState", Art.Asset(1));
+			Art.Set(streetLamp, "m_OnState", Art.Asset(1));
+			Art.Set(streetLamp, "m_OffState", Art.Asset(1));
 			lamp.AddComponent<PowerObserver>();
 			Quad(lamp.transform, "Glow", new Vector3(0f, 1.5f, 0f), 1f, 1f).AddComponent<StreetLampGlow>();
 
@@ -183,9 +162,9 @@ namespace Example
 			{
 				house.gameObject.AddComponent<Wrap>();
 				ActionBob bob = house.gameObject.AddComponent<ActionBob>();
-				Set(bob, "m_Amplitude", 0.1f);
-				Set(bob, "m_Rotation", 3f);
-				Set(bob, "m_Speed", 0.02f);
+				Art.Set(bob, "m_Amplitude", 0.1f);
+				Art.Set(bob, "m_Rotation", 3f);
+				Art.Set(bob, "m_Speed", 0.02f);
 			}
 		}
 

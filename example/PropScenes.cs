@@ -1,6 +1,5 @@
 // Props of the game scene built in code, as the scene holds them: a firework, a pigeon that flies away, the
 // pigeon wire with its seed pigeon, clouds, and a pair of tracking eyes (master and slave).
-using System.Reflection;
 using App.Game;
 using App.Game.Actions.Concrete;
 using App.Game.Environment;
@@ -34,6 +33,7 @@ namespace Example
 		}
 
 		// A pigeon sitting at position that flies away to the right when tapped or flown into, with its poop.
+		// Its idle is one frame: the end of any longer clip it plays once would start a take-off.
 		public static PigeonFlyAway Pigeon(Transform parent, Vector3 position)
 		{
 			MeshAnimator animator = Art.Animator(parent, "Pigeon", 1, 0.5f, 0.5f);
@@ -47,12 +47,12 @@ namespace Example
 			pigeon.AddComponent<TouchTrigger>();
 			pigeon.AddComponent<AudioSet>().Entries = Entries("Fly");
 			PigeonFlyAway flyAway = pigeon.AddComponent<PigeonFlyAway>();
-			Set(flyAway, "m_FlightDirection", 1);
-			Set(flyAway, "m_TakeOff", Art.Asset(8, 0.5f, 0.5f));
-			Set(flyAway, "m_FlightLoop", Art.Asset(6, 0.5f, 0.5f));
-			Set(flyAway, "m_Idle", animator.AnimationAsset);
-			Set(flyAway, "m_NormalMaterial", normal);
-			Set(flyAway, "m_InvisibleMaterial", new Material((Shader)null) { name = "Invisible" });
+			Art.Set(flyAway, "m_FlightDirection", 1);
+			Art.Set(flyAway, "m_TakeOff", Art.Asset(8, 0.5f, 0.5f));
+			Art.Set(flyAway, "m_FlightLoop", Art.Asset(6, 0.5f, 0.5f));
+			Art.Set(flyAway, "m_Idle", animator.AnimationAsset);
+			Art.Set(flyAway, "m_NormalMaterial", normal);
+			Art.Set(flyAway, "m_InvisibleMaterial", new Material((Shader)null) { name = "Invisible" });
 			Poop(pigeon.transform);
 			return flyAway;
 		}
@@ -67,19 +67,19 @@ namespace Example
 			snap.playOnAwake = false;
 			snap.clip = Art.Clip("Snap", 0.5f);
 			PigeonWireDrawer drawer = wire.AddComponent<PigeonWireDrawer>();
-			Set(drawer, "StartAnchor", Art.Child(wire.transform, "StartAnchor", start).transform);
-			Set(drawer, "EndAnchor", Art.Child(wire.transform, "EndAnchor", end).transform);
-			Set(drawer, "Material", new Material((Shader)null) { name = "Wire" });
+			Art.Set(drawer, "StartAnchor", Art.Child(wire.transform, "StartAnchor", start).transform);
+			Art.Set(drawer, "EndAnchor", Art.Child(wire.transform, "EndAnchor", end).transform);
+			Art.Set(drawer, "Material", new Material((Shader)null) { name = "Wire" });
 			GameObject pigeons = Art.Child(wire.transform, "Pigeons", Vector3.zero);
 			pigeons.AddComponent<PigeonsOnWireController>();
 			MeshAnimator seed = Art.Animator(pigeons.transform, "Pigeon", 1, 0.4f, 0.4f);
 			seed.transform.localPosition = new Vector3(0f, 0f, -0.01f);
 			seed.gameObject.AddComponent<AudioSet>().Entries = Entries("Fly");
 			PigeonOnWire pigeon = seed.gameObject.AddComponent<PigeonOnWire>();
-			Set(pigeon, "m_Idle", seed.AnimationAsset);
-			Set(pigeon, "m_TakeOff", Art.Asset(8, 0.4f, 0.4f));
-			Set(pigeon, "m_Land", Art.Asset(8, 0.4f, 0.4f));
-			Set(pigeon, "m_FlightLoop", Art.Asset(6, 0.4f, 0.4f));
+			Art.Set(pigeon, "m_Idle", seed.AnimationAsset);
+			Art.Set(pigeon, "m_TakeOff", Art.Asset(8, 0.4f, 0.4f));
+			Art.Set(pigeon, "m_Land", Art.Asset(8, 0.4f, 0.4f));
+			Art.Set(pigeon, "m_FlightLoop", Art.Asset(6, 0.4f, 0.4f));
 			Poop(seed.transform);
 			return drawer;
 		}
@@ -100,8 +100,9 @@ namespace Example
 		public static TrackingEye Eye(Transform parent, string name, Vector3 position, TrackingEye slave = null)
 		{
 			GameObject eye = Art.Child(parent, name, position);
-			eye.AddComponent<SphereCollider>().isTrigger = true;
-			eye.GetComponent<SphereCollider>().radius = 1f;
+			SphereCollider sphere = eye.AddComponent<SphereCollider>();
+			sphere.isTrigger = true;
+			sphere.radius = 1f;
 			eye.AddComponent<Rigidbody>().isKinematic = true;
 			GameObject pupil = Quad(eye.transform, "Pupil", new Vector3(0f, 0f, -0.01f), 0.15f);
 			Art.Child(pupil.transform, "MaxDistanceX", new Vector3(0.1f, 0f, 0f));
@@ -115,8 +116,8 @@ namespace Example
 			TrackingEye trackingEye = eye.AddComponent<TrackingEye>();
 			if (slave)
 			{
-				Set(trackingEye, "m_Slave", slave);
-				Set(lidController, "m_Slave", slave.GetComponentInChildren<EyeLidController>());
+				Art.Set(trackingEye, "m_Slave", slave);
+				Art.Set(lidController, "m_Slave", slave.GetComponentInChildren<EyeLidController>());
 			}
 			return trackingEye;
 		}
@@ -130,15 +131,8 @@ namespace Example
 			poop.AddComponent<Wrap>().enabled = false;
 			poop.AddComponent<AudioSet>().Entries = Entries("Poop");
 			PigeonPoop pigeonPoop = poop.AddComponent<PigeonPoop>();
-			Set(pigeonPoop, "m_FallingPoops", new[] { Art.Asset(1, 0.1f, 0.1f) });
-			Set(pigeonPoop, "m_GroundedPoops", new[] { Art.Asset(1, 0.2f, 0.05f) });
-		}
-
-		// Sets a serialized field, as a scene file does.
-		static void Set(object target, string field, object value)
-		{
-			FieldInfo info = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			info.SetValue(target, info.FieldType.IsEnum ? System.Enum.ToObject(info.FieldType, value) : value);
+			Art.Set(pigeonPoop, "m_FallingPoops", new[] { Art.Asset(1, 0.1f, 0.1f) });
+			Art.Set(pigeonPoop, "m_GroundedPoops", new[] { Art.Asset(1, 0.2f, 0.05f) });
 		}
 
 		static GameObject Quad(Transform parent, string name, Vector3 localPosition, float size)

@@ -22,7 +22,7 @@ namespace Example
 			GameObject sensor = Art.Child(parent, name, localPosition);
 			SensorWithParticleSystemsController controller = sensor.AddComponent<SensorWithParticleSystemsController>();
 			sensor.AddComponent<AudioSource>().playOnAwake = false;
-			TrapScenes.Set(controller, "m_SFX", new[] { Art.Clip("Boing", 0.5f), Art.Clip("Pop", 0.5f) });
+			Art.Set(controller, "m_SFX", new[] { Art.Clip("Boing", 0.5f), Art.Clip("Pop", 0.5f) });
 			ParticleSystem particles = Art.Child(sensor.transform, "Particles", Vector3.zero).AddComponent<ParticleSystem>();
 			particles.loop = false;
 			particles.duration = 0.2f;
@@ -103,8 +103,8 @@ namespace Example
 				raccoons[i] = Sensor(station.transform, "Raccoon" + i, new Vector3(stops[i], position.y + 3f, 0f));
 			}
 			SubwayStationController stationController = station.AddComponent<SubwayStationController>();
-			TrapScenes.Set(stationController, "Stops", subwayStops);
-			TrapScenes.Set(stationController, "Raccoons", raccoons);
+			Art.Set(stationController, "Stops", subwayStops);
+			Art.Set(stationController, "Raccoons", raccoons);
 			return controller;
 		}
 

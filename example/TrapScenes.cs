@@ -18,12 +18,6 @@ namespace Example
 {
 	public static class TrapScenes
 	{
-		// Sets a serialized field, as a scene file does.
-		public static void Set(object target, string field, object value)
-		{
-			AmbienceScenes.Set(target, field, value);
-		}
-
 		// A trap T at position: "Flow" (a flowType, a MeshSet, the conditions, a looping "Idle" and elements
 		// "Element1".. 4 m apart, each with a 1 m trigger and its player out 0.8 m to the right) and "Loader" (a quad
 		// with a TrapLoader).
@@ -92,15 +86,15 @@ namespace Example
 
 			Transform props = Art.Child(actions, "Powered", position + new Vector3(-2f, 2f, 0f)).transform;
 			AmbienceScenes.Quad(Prop<StreetLamp>(props, true).transform, "Glow", Vector3.up, 0.5f, 0.5f).AddComponent<StreetLampGlow>();
-			Set(Prop<Window>(props, true), "m_FlipBetweenOnAndOff", false);
+			Art.Set(Prop<Window>(props, true), "m_FlipBetweenOnAndOff", false);
 			Prop<NeonSign>(props, true);
 			Prop<Entrance>(props, true);
 			Prop<JacksHouse>(props, true);
 			Prop<PowerOutageBulb>(props, false);
-			Set(Prop<StarTwinkle>(props, false), "m_Powered", true);
+			Art.Set(Prop<StarTwinkle>(props, false), "m_Powered", true);
 			CitySpotlightRotation spotlight = Prop<CitySpotlightRotation>(props, false);
-			Set(spotlight, "m_Duration", 4f);
-			Set(spotlight, "m_MaxRotation", 20f);
+			Art.Set(spotlight, "m_Duration", 4f);
+			Art.Set(spotlight, "m_MaxRotation", 20f);
 			return trap;
 		}
 
@@ -110,8 +104,8 @@ namespace Example
 			T powered = prop.AddComponent<T>();
 			if (states)
 			{
-				Set(powered, "m_OnState", Art.Asset(1));
-				Set(powered, "m_OffState", Art.Asset(1));
+				Art.Set(powered, "m_OnState", Art.Asset(1));
+				Art.Set(powered, "m_OffState", Art.Asset(1));
 			}
 			prop.AddComponent<PowerObserver>();
 			return powered;

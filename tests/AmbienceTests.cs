@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Reflection;
 using App.Game;
-using App.Game.Actions.Concrete;
 using App.Game.Actions.Traps;
 using App.Game.Audio;
 using App.Game.Cars;
@@ -42,41 +41,49 @@ namespace Game.Tests
 		public void J23_CarsBrakeAtRedGoAtGreenAndBounceWhenTapped()
 		{
 			Car car = null;
+			TrafficLight light = null;
 			GameScene.Load(actions =>
 			{
 				car = AmbienceScenes.Car(actions, "Car", 11f);
-				AmbienceScenes.TrafficLight(actions, 14f);
+				light = AmbienceScenes.TrafficLight(actions, 14f);
 			}, house: false);
 			AudioSource horn = car.GetComponent<AudioSource>();
+			System.Func<string> lit = () => string.Concat(new[] { "Green", "Yellow", "Red" }.Where(n => light.transform.Find(n).GetComponent<MeshRenderer>().enabled));
 			CarsController.Instance.PauseAllCars();
 			Host.Run(3.5f);
 			Assert.Equal(11f, car.transform.position.x, 3);
+			Assert.Equal("Green", lit());
 
 			GameScene.Tap(car.transform.position);
 			Assert.True(horn.isPlaying);
 			float lowest = car.transform.position.y;
 			for (int i = 0; i < 30; i++, Host.Step(Frame)) lowest = Mathf.Min(lowest, car.transform.position.y);
 			Assert.InRange(lowest, AmbienceScenes.StreetY + 0.4f, AmbienceScenes.StreetY + 0.48f);
-			Host.Run(2.5f);
+			Host.Run(1f);
+			Assert.Equal("Yellow", lit());
+			Host.Run(1.5f);
 			Assert.Equal(AmbienceScenes.StreetY + 0.5f, car.transform.position.y, 2);
+			Assert.Equal("Red", lit());
 
 			// Red from 7 s to 12 s: the car drives up, brakes and honks short of the light, and waits.
 			CarsController.Instance.UnpauseAllCars();
-			bool braked = false, honked = false;
+			bool braked = false, honked = false, reversed = false;
 			while (Time.time < 11.9f)
 			{
 				Host.Step(Frame);
 				braked |= car.State == Car.CarState.Braking;
 				honked |= horn.isPlaying;
+				reversed |= car.State == Car.CarState.Reversing;
 				Assert.InRange(car.transform.position.x, 11f, 13.8f);
 			}
-			Assert.True(braked && honked);
-			Assert.True(car.transform.position.x > 13f);
+			Assert.True(braked && honked && reversed);
+			Assert.True(car.transform.position.x > 12.5f);
 
 			// Green: it goes on past the light.
-			Host.Run(3.5f);
+			Host.Run(4.5f);
 			Assert.Equal(Car.CarState.Accelerating, car.State);
 			Assert.True(car.transform.position.x > 14.5f);
+			Assert.Equal("Green", lit());
 		}
 
 		[Fact]

@@ -52,7 +52,7 @@ namespace Game.Tests
 			GameScene.Load(actions =>
 			{
 				trap = Trap<TrapController>(actions, 15f, 2, typeof(SnapToNextElementCondition), typeof(ReleaseOnEveryElementCondition), typeof(IdleWhenLastElementNotTriggeredCondition));
-				AmbienceScenes.Set(trap, "m_PauseCarsDuringHit", true);
+				Art.Set(trap, "m_PauseCarsDuringHit", true);
 				TrapScenes.Blocking(trap, 1).ExitFrame = 5;
 				TrapScenes.Blocking(trap, 2).EarlyExitFrame = 3;
 				car = AmbienceScenes.Car(actions, "Car", 30f);
