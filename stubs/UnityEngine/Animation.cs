@@ -55,8 +55,6 @@ namespace UnityEngine
 
 		private readonly List<Binding> m_Bindings = new List<Binding>();
 
-		public bool legacy { get; set; }
-
 		// The time of the last key of any curve.
 		public float length
 		{
@@ -108,13 +106,11 @@ namespace UnityEngine
 		// An enabled state plays: its time advances.
 		public bool enabled { get; set; }
 		public float weight { get; set; }
-		public float speed { get; set; } = 1f;
 		public float time { get; set; }
 		public float length { get { return clip.length; } }
 
 		public float normalizedTime
 		{
-			get { return length > 0f ? time / length : 0f; }
 			set { time = value * length; }
 		}
 	}
@@ -153,12 +149,6 @@ namespace UnityEngine
 
 		public bool isPlaying { get { return m_States.Exists(s => s.enabled); } }
 
-		public bool IsPlaying(string name)
-		{
-			AnimationState state = this[name];
-			return state != null && state.enabled;
-		}
-
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			m_States.RemoveAll(s => s.name == newName);
@@ -182,11 +172,6 @@ namespace UnityEngine
 			state.enabled = true;
 			state.weight = 1f;
 			return true;
-		}
-
-		public void Stop()
-		{
-			m_States.ForEach(Stop);
 		}
 
 		private static void Stop(AnimationState state)
@@ -224,7 +209,7 @@ namespace UnityEngine
 			if (!on || !isPlaying) return;
 			foreach (AnimationState state in m_States)
 			{
-				if (state.enabled) state.time += dt * state.speed;
+				if (state.enabled) state.time += dt;
 			}
 			Sample();
 			foreach (AnimationState state in m_States)

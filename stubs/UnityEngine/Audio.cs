@@ -10,7 +10,6 @@ namespace UnityEngine
 		}
 
 		public int samples { get; private set; }
-		public int channels { get; private set; }
 		public int frequency { get; private set; }
 
 		// Seconds.
@@ -18,7 +17,7 @@ namespace UnityEngine
 
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+			return new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
 		}
 	}
 
@@ -27,11 +26,8 @@ namespace UnityEngine
 		internal static readonly List<AudioSource> s_All = new List<AudioSource>();
 
 		private bool m_Playing;
-		private bool m_Paused;
 		[System.NonSerialized]
 		private bool m_WasOn;
-		// Seconds left of each one-shot clip.
-		private readonly List<float> m_OneShots = new List<float>();
 
 		public AudioSource()
 		{
@@ -40,48 +36,29 @@ namespace UnityEngine
 
 		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 		public float spatialBlend { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		// Seconds into the clip.
 		public float time { get; set; }
 
-		public bool isPlaying { get { return !m_Paused && (m_Playing && clip != null || m_OneShots.Count > 0); } }
+		public bool isPlaying { get { return m_Playing && clip != null; } }
 
 		// Starts the clip from the beginning.
 		public void Play()
 		{
 			time = 0f;
 			m_Playing = true;
-			m_Paused = false;
 		}
 
 		public void Stop()
 		{
-			m_Playing = m_Paused = false;
-			m_OneShots.Clear();
+			m_Playing = false;
 			time = 0f;
 		}
 
-		public void Pause()
-		{
-			m_Paused = isPlaying;
-		}
-
-		public void PlayOneShot(AudioClip clip)
-		{
-			PlayOneShot(clip, 1f);
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
-			if (clip != null) m_OneShots.Add(clip.length);
-		}
-
 		// Plays on becoming enabled and active when playOnAwake, stops on becoming disabled or inactive,
-		// and ends a clip that does not loop after its length (scaled by pitch).
+		// and ends a clip that does not loop after its length.
 		private void Tick(float dt)
 		{
 			bool on = enabled && gameObject.activeInHierarchy;
@@ -91,15 +68,8 @@ namespace UnityEngine
 				if (!on) Stop();
 				else if (playOnAwake && clip != null) Play();
 			}
-			if (!on || m_Paused) return;
-			float step = dt * Mathf.Abs(pitch);
-			for (int i = m_OneShots.Count - 1; i >= 0; i--)
-			{
-				m_OneShots[i] -= step;
-				if (m_OneShots[i] <= 0f) m_OneShots.RemoveAt(i);
-			}
-			if (!m_Playing || clip == null) return;
-			time += step;
+			if (!on || !m_Playing || clip == null) return;
+			time += dt;
 			if (time < clip.length) return;
 			if (loop && clip.length > 0f) time %= clip.length;
 			else

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-	public struct Bounds : IEquatable<Bounds>
+	public struct Bounds
 	{
 		private Vector3 m_Center;
 		private Vector3 m_Extents;
@@ -20,17 +20,9 @@ namespace UnityEngine
 			set { m_Center = value; }
 		}
 
-		public Vector3 size
-		{
-			get { return m_Extents * 2f; }
-			set { m_Extents = value * 0.5f; }
-		}
+		public Vector3 size { get { return m_Extents * 2f; } }
 
-		public Vector3 extents
-		{
-			get { return m_Extents; }
-			set { m_Extents = value; }
-		}
+		public Vector3 extents { get { return m_Extents; } }
 
 		public Vector3 min
 		{
@@ -50,30 +42,6 @@ namespace UnityEngine
 			m_Center = min + m_Extents;
 		}
 
-		public void Encapsulate(Vector3 point)
-		{
-			SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
-		}
-
-		public void Encapsulate(Bounds bounds)
-		{
-			Encapsulate(bounds.min);
-			Encapsulate(bounds.max);
-		}
-
-		public void Expand(float amount)
-		{
-			m_Extents += new Vector3(amount, amount, amount) * 0.5f;
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			return point.x >= lo.x && point.x <= hi.x
-				&& point.y >= lo.y && point.y <= hi.y
-				&& point.z >= lo.z && point.z <= hi.z;
-		}
-
 		public bool Intersects(Bounds bounds)
 		{
 			Vector3 lo = min, hi = max, olo = bounds.min, ohi = bounds.max;
@@ -82,24 +50,15 @@ namespace UnityEngine
 				&& lo.z <= ohi.z && hi.z >= olo.z;
 		}
 
+		// Slab test; a ray starting inside the box hits.
 		public bool IntersectRay(Ray ray)
 		{
-			float distance;
-			return IntersectRay(ray, out distance);
-		}
-
-		// Slab test; a ray starting inside the box hits at distance 0.
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			distance = 0f;
 			Vector3 o = ray.origin, d = ray.direction, lo = min, hi = max;
 			float near = float.NegativeInfinity, far = float.PositiveInfinity;
 			if (!Slab(o.x, d.x, lo.x, hi.x, ref near, ref far)) return false;
 			if (!Slab(o.y, d.y, lo.y, hi.y, ref near, ref far)) return false;
 			if (!Slab(o.z, d.z, lo.z, hi.z, ref near, ref far)) return false;
-			if (far < 0f) return false;
-			distance = Math.Max(near, 0f);
-			return true;
+			return far >= 0f;
 		}
 
 		private static bool Slab(float origin, float direction, float lo, float hi, ref float near, ref float far)
@@ -117,14 +76,5 @@ namespace UnityEngine
 			far = Math.Min(far, t2);
 			return near <= far;
 		}
-
-		public static bool operator ==(Bounds a, Bounds b) { return a.m_Center == b.m_Center && a.m_Extents == b.m_Extents; }
-		public static bool operator !=(Bounds a, Bounds b) { return !(a == b); }
-
-		public bool Equals(Bounds other) { return m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents); }
-		public override bool Equals(object other) { return other is Bounds && Equals((Bounds)other); }
-		public override int GetHashCode() { return HashCode.Combine(m_Center, m_Extents); }
-
-		public override string ToString() { return string.Format("Center: {0}, Extents: {1}", m_Center, m_Extents); }
 	}
 }

@@ -6,16 +6,11 @@ namespace UnityEngine
 	public enum CameraClearFlags
 	{
 		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
+		SolidColor = 2
 	}
 
 	public enum TransparencySortMode
 	{
-		Default = 0,
-		Perspective = 1,
 		Orthographic = 2
 	}
 
@@ -44,9 +39,9 @@ namespace UnityEngine
 			}
 		}
 
-		public float fieldOfView { get; set; } = 60f;
-		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
+		public float fieldOfView { get; } = 60f;
+		public float nearClipPlane { get; } = 0.3f;
+		public float farClipPlane { get; } = 1000f;
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public TransparencySortMode transparencySortMode { get; set; }

@@ -15,7 +15,6 @@ namespace UnityEngine
 			Host.SystemMemorySize = null;
 			s_Assets.Clear();
 			LayerMask.Reset();
-			Physics2D.Reset();
 			Shader.ResetGlobals();
 			Camera.s_All.Clear();
 			Renderer.s_All.Clear();

@@ -46,12 +46,6 @@ namespace UnityEngine
 			get { return m_ActiveSelf && (m_Transform.m_Parent is null || m_Transform.m_Parent.m_GameObject.activeInHierarchy); }
 		}
 
-		/// <summary>Every live (not destroyed) GameObject, in creation order.</summary>
-		internal static IEnumerable<GameObject> EngineAll
-		{
-			get { return s_All.FindAll(g => !g.m_Destroyed); }
-		}
-
 		public void SetActive(bool value)
 		{
 			if (m_ActiveSelf == value) return;
@@ -71,10 +65,8 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent require in componentType.GetCustomAttributes<RequireComponent>(true))
 			{
-				foreach (Type required in new[] { require.m_Type0, require.m_Type1, require.m_Type2 })
-				{
-					if (required != null && !required.IsAbstract && GetComponent(required) is null) AddComponent(required);
-				}
+				Type required = require.m_Type0;
+				if (!required.IsAbstract && GetComponent(required) is null) AddComponent(required);
 			}
 			Component component = EngineAttach(componentType);
 			if (component is Behaviour behaviour) behaviour.EngineSync();

@@ -11,7 +11,6 @@ namespace UnityEngine
 
 		public static Vector3 Acceleration
 		{
-			get { return Input.acceleration; }
 			set { Input.acceleration = value; }
 		}
 
@@ -24,14 +23,12 @@ namespace UnityEngine
 		// null reports this machine.
 		public static int? ProcessorCount
 		{
-			get { return SystemInfo.s_ProcessorCount; }
 			set { SystemInfo.s_ProcessorCount = value; }
 		}
 
 		// In megabytes; null reports this machine.
 		public static int? SystemMemorySize
 		{
-			get { return SystemInfo.s_SystemMemorySize; }
 			set { SystemInfo.s_SystemMemorySize = value; }
 		}
 

@@ -23,9 +23,6 @@ namespace UnityEngine
 
 		public HideFlags hideFlags { get; set; }
 
-		/// <summary>True once the engine has destroyed the object (E3 prunes its registries with it).</summary>
-		internal bool EngineIsDestroyed { get { return m_Destroyed; } }
-
 		public static implicit operator bool(Object obj)
 		{
 			return obj is not null && !obj.m_Destroyed;
@@ -55,16 +52,13 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// A component or GameObject is cloned with its whole subtree (serialized fields copied, references
+		/// A component's GameObject is cloned with its whole subtree (serialized fields copied, references
 		/// inside the subtree remapped), put at the root with the original's world pose, and woken before this returns.
 		/// </summary>
 		public static T Instantiate<T>(T original) where T : Object
 		{
-			if (original is Component component) return (T)GameObject.EngineClone(component.gameObject)[component];
-			if (original is GameObject gameObject) return (T)GameObject.EngineClone(gameObject)[gameObject];
-			Object copy = (Object)original.MemberwiseClone();
-			copy.m_Destroyed = false;
-			return (T)copy;
+			Component component = original as Component;
+			return (T)GameObject.EngineClone(component.gameObject)[component];
 		}
 
 		/// <summary>Runs the destroys asked for during the frame (and those their OnDestroy asks for).</summary>

@@ -11,12 +11,9 @@ namespace UnityEngine
 			public Vector3 position;
 			public Vector3 velocity;
 			public Vector3 axisOfRotation;
-			public float rotation;
-			public float size;
 			public Color32 color;
 			// Seconds left to live.
 			public float lifetime;
-			public float startLifetime;
 		}
 
 		internal static readonly List<ParticleSystem> s_All = new List<ParticleSystem>();
@@ -25,7 +22,6 @@ namespace UnityEngine
 		private readonly List<Particle> m_Particles = new List<Particle>();
 		// Whether it is running its duration (emitting at emissionRate).
 		private bool m_Emitting;
-		private bool m_Paused;
 		private float m_Time;
 		private float m_EmitDebt;
 
@@ -39,39 +35,23 @@ namespace UnityEngine
 		public float emissionRate { get; set; } = 10f;
 		public float startLifetime { get; set; } = 5f;
 		public float startSpeed { get; set; } = 5f;
-		public float startSize { get; set; } = 1f;
-		public Color startColor { get; set; } = Color.white;
+		public Color startColor { get; } = Color.white;
 		public int maxParticles { get; set; } = 1000;
 		public float playbackSpeed { get; set; } = 1f;
 
-		public int particleCount { get { return m_Particles.Count; } }
-
 		// Playing while it runs its duration or has live particles.
-		public bool isPlaying { get { return !m_Paused && (m_Emitting || m_Particles.Count > 0); } }
-		public bool isPaused { get { return m_Paused; } }
-		public bool isStopped { get { return !m_Paused && !isPlaying; } }
+		public bool isPlaying { get { return m_Emitting || m_Particles.Count > 0; } }
 
 		public void Play()
 		{
-			if (!m_Emitting && !m_Paused) m_Time = 0f;
+			if (!m_Emitting) m_Time = 0f;
 			m_Emitting = true;
-			m_Paused = false;
 		}
 
 		// Stops emitting; live particles play out.
 		public void Stop()
 		{
-			m_Emitting = m_Paused = false;
-		}
-
-		public void Pause()
-		{
-			m_Paused = isPlaying;
-		}
-
-		public void Clear()
-		{
-			m_Particles.Clear();
+			m_Emitting = false;
 		}
 
 		// Adds count particles at the system's position, flying off in random directions at startSpeed.
@@ -85,10 +65,8 @@ namespace UnityEngine
 				{
 					position = transform.position,
 					velocity = new Vector3(r * Mathf.Cos(angle), r * Mathf.Sin(angle), z) * startSpeed,
-					size = startSize,
 					color = startColor,
-					lifetime = startLifetime,
-					startLifetime = startLifetime
+					lifetime = startLifetime
 				});
 			}
 		}
@@ -109,7 +87,7 @@ namespace UnityEngine
 
 		private void Tick(float dt)
 		{
-			if (m_Paused || !gameObject.activeInHierarchy) return;
+			if (!gameObject.activeInHierarchy) return;
 			float t = dt * playbackSpeed;
 			for (int i = m_Particles.Count - 1; i >= 0; i--)
 			{

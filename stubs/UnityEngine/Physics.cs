@@ -1,16 +1,8 @@
-// Stand-in for the Unity engine's 3D physics: colliders with world bounds, ray tests, and trigger overlaps between them.
+// Stand-in for the Unity engine's 3D physics: colliders with world bounds, and trigger overlaps between them.
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public struct RaycastHit
-	{
-		public Vector3 point { get; set; }
-		public float distance { get; set; }
-		public Collider collider { get; set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-	}
-
 	public class Rigidbody : Component
 	{
 		public bool isKinematic { get; set; }
@@ -22,17 +14,9 @@ namespace UnityEngine
 		// Pairs overlapping at the last fixed step, the older collider first.
 		private static readonly List<KeyValuePair<Collider, Collider>> s_Touching = new List<KeyValuePair<Collider, Collider>>();
 
-		private bool m_Enabled = true;
-
 		public Collider()
 		{
 			s_All.Add(this);
-		}
-
-		public bool enabled
-		{
-			get { return m_Enabled; }
-			set { m_Enabled = value; }
 		}
 
 		public bool isTrigger { get; set; }
@@ -40,18 +24,7 @@ namespace UnityEngine
 		// The world axis-aligned box around the collider.
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
-		{
-			hitInfo = new RaycastHit();
-			float distance;
-			if (!bounds.IntersectRay(ray, out distance) || distance > maxDistance) return false;
-			hitInfo.point = ray.GetPoint(distance);
-			hitInfo.distance = distance;
-			hitInfo.collider = this;
-			return true;
-		}
-
-		private bool IsOn { get { return m_Enabled && gameObject.activeInHierarchy; } }
+		private bool IsOn { get { return gameObject.activeInHierarchy; } }
 
 		// Trigger pairs: both on, one a trigger, a Rigidbody on at least one side (on its object or above).
 		private static bool CanTrigger(Collider a, Collider b)
@@ -62,7 +35,7 @@ namespace UnityEngine
 		}
 
 		// Sends OnTriggerEnter when a pair starts to overlap and OnTriggerExit when it stops; a pair
-		// whose collider is destroyed, disabled or inactive is forgotten without an Exit.
+		// whose collider is destroyed or inactive is forgotten without an Exit.
 		internal static void TriggerStep()
 		{
 			s_All.RemoveAll(c => c == null);
@@ -114,15 +87,13 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
 
-		public override Bounds bounds { get { return EngineServices.WorldBox(transform, center, size); } }
+		public override Bounds bounds { get { return EngineServices.WorldBox(transform, Vector3.zero, size); } }
 	}
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
 
 		// The world sphere's box: the radius is scaled by the largest axis scale.
@@ -130,11 +101,11 @@ namespace UnityEngine
 		{
 			get
 			{
-				Vector3 c = transform.TransformPoint(center);
+				Vector3 c = transform.position;
 				float r = 0f;
 				foreach (Vector3 axis in new[] { Vector3.right, Vector3.up, Vector3.forward })
 				{
-					r = Mathf.Max(r, (transform.TransformPoint(center + axis * radius) - c).magnitude);
+					r = Mathf.Max(r, (transform.TransformPoint(axis * radius) - c).magnitude);
 				}
 				return new Bounds(c, Vector3.one * (2f * r));
 			}
@@ -143,22 +114,17 @@ namespace UnityEngine
 
 	public class CapsuleCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
-		// The axis the capsule runs along: 0 x, 1 y, 2 z.
-		public int direction { get; set; } = 1;
 
+		// Upright: the capsule runs along y.
 		public override Bounds bounds
 		{
 			get
 			{
 				Vector3 size = Vector3.one * (2f * radius);
-				float length = Mathf.Max(height, 2f * radius);
-				if (direction == 0) size.x = length;
-				else if (direction == 1) size.y = length;
-				else size.z = length;
-				return EngineServices.WorldBox(transform, center, size);
+				size.y = Mathf.Max(height, 2f * radius);
+				return EngineServices.WorldBox(transform, Vector3.zero, size);
 			}
 		}
 	}

@@ -34,14 +34,13 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Vector2 point { get; internal set; }
 		public float distance { get; set; }
-		public float fraction { get; internal set; }
 	}
 
 	public class Rigidbody2D : Component
 	{
 		internal static readonly List<Rigidbody2D> s_All = new List<Rigidbody2D>();
+		private const float AngularDrag = 0.05f;
 
 		private Vector2 m_Force;
 		private float m_Rotation;
@@ -54,8 +53,7 @@ namespace UnityEngine
 		public Vector2 velocity { get; set; }
 		public float angularVelocity { get; set; }
 		public float drag { get; set; }
-		public float angularDrag { get; set; } = 0.05f;
-		public float mass { get; set; } = 1f;
+		public float mass { get; } = 1f;
 		public float gravityScale { get; set; } = 1f;
 
 		public Vector2 position
@@ -81,7 +79,7 @@ namespace UnityEngine
 		private void Step(float dt)
 		{
 			if (angularVelocity != 0f) rotation += angularVelocity * dt;
-			angularVelocity *= 1f / (1f + angularDrag * dt);
+			angularVelocity *= 1f / (1f + AngularDrag * dt);
 			bool top = transform.parent == null || transform.parent.GetComponentInParent<Rigidbody2D>() == null;
 			if (!top) return;
 
@@ -110,22 +108,18 @@ namespace UnityEngine
 		{
 			s_All.Add(this);
 		}
-
-		public Vector2 offset { get; set; }
-
-		public virtual Bounds bounds { get { return new Bounds(transform.TransformPoint(offset), Vector3.zero); } }
 	}
 
 	public class BoxCollider2D : Collider2D
 	{
 		public Vector2 size { get; set; } = Vector2.one;
 
-		public override Bounds bounds { get { return EngineServices.WorldBox(transform, offset, size); } }
+		public Bounds bounds { get { return EngineServices.WorldBox(transform, Vector3.zero, size); } }
 	}
 
 	public static class Physics2D
 	{
-		public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
+		public static Vector2 gravity { get; } = new Vector2(0f, -9.81f);
 
 		// Every enabled 2D box on an active object in the mask's layers that the line from start to end
 		// meets, nearest first; the distance is 0 when start is inside.
@@ -136,11 +130,11 @@ namespace UnityEngine
 			var hits = new List<RaycastHit2D>();
 			foreach (Collider2D c in Collider2D.s_All)
 			{
-				if (!(c is BoxCollider2D) || !c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
-				Bounds b = c.bounds;
+				if (!(c is BoxCollider2D box) || !c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+				Bounds b = box.bounds;
 				float near = 0f, far = 1f;
 				if (!Slab(start.x, d.x, b.min.x, b.max.x, ref near, ref far) || !Slab(start.y, d.y, b.min.y, b.max.y, ref near, ref far)) continue;
-				hits.Add(new RaycastHit2D { collider = c, point = start + d * near, distance = d.magnitude * near, fraction = near });
+				hits.Add(new RaycastHit2D { collider = c, distance = d.magnitude * near });
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
@@ -154,7 +148,5 @@ namespace UnityEngine
 			far = Mathf.Min(far, Mathf.Max(t1, t2));
 			return near <= far;
 		}
-
-		internal static void Reset() { gravity = new Vector2(0f, -9.81f); }
 	}
 }

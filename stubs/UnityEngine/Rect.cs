@@ -1,9 +1,7 @@
 // Stand-in for the Unity engine's Rect: an axis-aligned 2D rectangle.
-using System;
-
 namespace UnityEngine
 {
-	public struct Rect : IEquatable<Rect>
+	public struct Rect
 	{
 		public float x;
 		public float y;
@@ -42,27 +40,9 @@ namespace UnityEngine
 			set { height = value - y; }
 		}
 
-		public Vector2 center { get { return new Vector2(x + width / 2f, y + height / 2f); } }
-
-		public Vector2 size { get { return new Vector2(width, height); } }
-
 		public bool Contains(Vector2 point)
 		{
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 		}
-
-		public bool Contains(Vector3 point)
-		{
-			return Contains((Vector2)point);
-		}
-
-		public static bool operator ==(Rect a, Rect b) { return a.x == b.x && a.y == b.y && a.width == b.width && a.height == b.height; }
-		public static bool operator !=(Rect a, Rect b) { return !(a == b); }
-
-		public bool Equals(Rect other) { return this == other; }
-		public override bool Equals(object other) { return other is Rect && Equals((Rect)other); }
-		public override int GetHashCode() { return HashCode.Combine(x, y, width, height); }
-
-		public override string ToString() { return string.Format(System.Globalization.CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height); }
 	}
 }

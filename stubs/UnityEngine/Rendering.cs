@@ -91,9 +91,7 @@ namespace UnityEngine
 	public class Mesh : Object
 	{
 		private Vector3[] m_Vertices = new Vector3[0];
-		private int[] m_Triangles = new int[0];
 		private Color[] m_Colors = new Color[0];
-		private Vector2[] m_Uv = new Vector2[0];
 
 		public Vector3[] vertices
 		{
@@ -101,22 +99,13 @@ namespace UnityEngine
 			set { m_Vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0]; RecalculateBounds(); }
 		}
 
-		public int[] triangles
-		{
-			get { return (int[])m_Triangles.Clone(); }
-			set { m_Triangles = value != null ? (int[])value.Clone() : new int[0]; RecalculateBounds(); }
-		}
+		// Stored only: nothing is drawn.
+		public int[] triangles { get; set; }
 
 		public Color[] colors
 		{
 			get { return (Color[])m_Colors.Clone(); }
 			set { m_Colors = value != null ? (Color[])value.Clone() : new Color[0]; }
-		}
-
-		public Vector2[] uv
-		{
-			get { return (Vector2[])m_Uv.Clone(); }
-			set { m_Uv = value != null ? (Vector2[])value.Clone() : new Vector2[0]; }
 		}
 
 		public Bounds bounds { get; set; }
@@ -149,11 +138,8 @@ namespace UnityEngine
 		public static int globalMaximumLOD { get; set; } = int.MaxValue;
 
 		public static void SetGlobalFloat(string name, float value) { s_Globals[name] = value; }
-		public static void SetGlobalColor(string name, Color value) { s_Globals[name] = value; }
 
 		public static float GetGlobalFloat(string name) { return s_Globals.Get(name, 0f); }
-
-		public static Color GetGlobalColor(string name) { return s_Globals.Get(name, default(Color)); }
 
 		internal static void ResetGlobals()
 		{
@@ -190,8 +176,6 @@ namespace UnityEngine
 		public void SetColor(string name, Color value) { m_Properties[name] = value; }
 
 		public float GetFloat(string name) { return m_Properties.Get(name, 0f); }
-
-		public Color GetColor(string name) { return m_Properties.Get(name, default(Color)); }
 	}
 
 	public sealed class MaterialPropertyBlock

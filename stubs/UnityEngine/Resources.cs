@@ -19,10 +19,5 @@ namespace UnityEngine
 		{
 			return new AsyncOperation(Time.frameCount + 1);
 		}
-
-		/// <summary>Nothing to free here.</summary>
-		public static void UnloadAsset(Object assetToUnload)
-		{
-		}
 	}
 }

@@ -19,14 +19,10 @@ namespace UnityEngine
 
 		public static int frameCount { get; internal set; }
 
-		/// <summary>The fixed stage runs once a frame, with the frame's length.</summary>
-		public static float fixedDeltaTime { get; internal set; } = 0.02f;
-
 		internal static void EngineAdvance(float dt)
 		{
 			frameCount++;
 			deltaTime = dt;
-			fixedDeltaTime = dt;
 			s_Time += dt;
 		}
 
@@ -35,7 +31,6 @@ namespace UnityEngine
 			s_Time = 0;
 			deltaTime = 0f;
 			frameCount = 0;
-			fixedDeltaTime = 0.02f;
 		}
 	}
 }

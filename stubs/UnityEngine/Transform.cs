@@ -54,13 +54,6 @@ namespace UnityEngine
 			set { m_LocalRotation = m_Parent is null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
 		}
 
-		/// <summary>In [0, 360).</summary>
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		/// <summary>The world scale, taken axis by axis (exact without rotated non-uniform scales).</summary>
 		public Vector3 lossyScale
 		{
@@ -134,13 +127,6 @@ namespace UnityEngine
 				while (t.m_Parent is not null) t = t.m_Parent;
 				return t;
 			}
-		}
-
-		public int childCount { get { return m_Children.Count; } }
-
-		public Transform GetChild(int index)
-		{
-			return m_Children[index];
 		}
 
 		/// <summary>A direct child by name, or a slash path of them; inactive children included; null if missing.</summary>
