@@ -1,4 +1,5 @@
 // Scene parts for cars, ambient light, audio and the visual helpers, built as the game's scene holds them.
+using System.Collections.Generic;
 using App.Game;
 using App.Game.Actions;
 using App.Game.Audio;
@@ -99,8 +100,9 @@ namespace Example
 		{
 			MeshAnimator animator = Art.Animator(actions, name, 10);
 			animator.transform.position = position;
-			animator.AnimationAsset.Audio = new MeshAnimationAudio();
-			animator.AnimationAsset.Audio.SetAudioClips(index, new[] { clip });
+			MeshAnimationAudio audio = new MeshAnimationAudio();
+			Art.Set(audio, "m_AudioClips", new Dictionary<int, AudioClip[]> { { index, new[] { clip } } });
+			Art.Set(animator.AnimationAsset, "m_Audio", audio);
 			if (outsideRadius <= 0f)
 			{
 				animator.gameObject.AddComponent<MeshAudioPlayer>();

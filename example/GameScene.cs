@@ -77,7 +77,7 @@ namespace Example
 			CapsuleCollider capsule = player.AddComponent<CapsuleCollider>();
 			capsule.radius = 0.4f;
 			capsule.height = 1.2f;
-			player.AddComponent<AudioSet>().Entries = new[] { Entry("Copter", 1f, true) };
+			Art.Set(player.AddComponent<AudioSet>(), "m_Entries", new[] { Entry("Copter", 1f, true) });
 
 			Transform animations = Art.Child(player.transform, "Animations", Vector3.zero).transform;
 			foreach (var (name, frames, loop) in new[] { ("Idle", 30, -1), ("IdleToTurn", 6, 0), ("Turn", 9 * 16, 0), ("TurnToIdle", 6, 0),
@@ -90,7 +90,7 @@ namespace Example
 			Art.Child(player.transform, "CarrotCopterParticles", new Vector3(-0.5f, 0f, 0f)).AddComponent<ParticleSystem>();
 			GameObject doneFrame = Quad(Art.Child(player.transform, "CarrotCopterDone", Vector3.zero).transform, "DoneFrame", Vector3.zero, 1f);
 			doneFrame.GetComponent<MeshRenderer>().enabled = false;
-			doneFrame.AddComponent<AudioSet>().Entries = new[] { Entry("Done", 1f, false) };
+			Art.Set(doneFrame.AddComponent<AudioSet>(), "m_Entries", new[] { Entry("Done", 1f, false) });
 			doneFrame.AddComponent<CarrotCopterDone>();
 		}
 

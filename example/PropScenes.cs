@@ -45,7 +45,7 @@ namespace Example
 			Box(pigeon, new Vector3(0.6f, 0.6f, 1f));
 			pigeon.AddComponent<Rigidbody>().isKinematic = true;
 			pigeon.AddComponent<TouchTrigger>();
-			pigeon.AddComponent<AudioSet>().Entries = Entries("Fly");
+			Art.Set(pigeon.AddComponent<AudioSet>(), "m_Entries", Entries("Fly"));
 			PigeonFlyAway flyAway = pigeon.AddComponent<PigeonFlyAway>();
 			Art.Set(flyAway, "m_FlightDirection", 1);
 			Art.Set(flyAway, "m_TakeOff", Art.Asset(8, 0.5f, 0.5f));
@@ -74,7 +74,7 @@ namespace Example
 			pigeons.AddComponent<PigeonsOnWireController>();
 			MeshAnimator seed = Art.Animator(pigeons.transform, "Pigeon", 1, 0.4f, 0.4f);
 			seed.transform.localPosition = new Vector3(0f, 0f, -0.01f);
-			seed.gameObject.AddComponent<AudioSet>().Entries = Entries("Fly");
+			Art.Set(seed.gameObject.AddComponent<AudioSet>(), "m_Entries", Entries("Fly"));
 			PigeonOnWire pigeon = seed.gameObject.AddComponent<PigeonOnWire>();
 			Art.Set(pigeon, "m_Idle", seed.AnimationAsset);
 			Art.Set(pigeon, "m_TakeOff", Art.Asset(8, 0.4f, 0.4f));
@@ -111,7 +111,7 @@ namespace Example
 			GameObject lids = Art.Child(eye.transform, "Lids", Vector3.zero);
 			Quad(lids.transform, "Top", new Vector3(0f, 0.3f, -0.02f), 0.5f);
 			Quad(lids.transform, "Bottom", new Vector3(0f, -0.3f, -0.02f), 0.5f);
-			lids.AddComponent<AudioSet>().Entries = Entries("Open");
+			Art.Set(lids.AddComponent<AudioSet>(), "m_Entries", Entries("Open"));
 			EyeLidController lidController = lids.AddComponent<EyeLidController>();
 			TrackingEye trackingEye = eye.AddComponent<TrackingEye>();
 			if (slave)
@@ -129,7 +129,7 @@ namespace Example
 			poop.AddComponent<MeshFilter>();
 			poop.AddComponent<MeshRenderer>();
 			poop.AddComponent<Wrap>().enabled = false;
-			poop.AddComponent<AudioSet>().Entries = Entries("Poop");
+			Art.Set(poop.AddComponent<AudioSet>(), "m_Entries", Entries("Poop"));
 			PigeonPoop pigeonPoop = poop.AddComponent<PigeonPoop>();
 			Art.Set(pigeonPoop, "m_FallingPoops", new[] { Art.Asset(1, 0.1f, 0.1f) });
 			Art.Set(pigeonPoop, "m_GroundedPoops", new[] { Art.Asset(1, 0.2f, 0.05f) });

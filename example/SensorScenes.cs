@@ -47,7 +47,7 @@ namespace Example
 			{
 				Transform flow = Flow(portal.transform, side.Item1, side.Item2);
 				Art.Animator(flow, "Idle", 20, 1f, 2f, -1);
-				GameScene.Element(flow, "Element1", 10, Vector3.zero).GetComponentInChildren<PlayerBlocking>().ExitFrame = 5;
+				Art.Set(GameScene.Element(flow, "Element1", 10, Vector3.zero).GetComponentInChildren<PlayerBlocking>(), "m_ExitFrame", 5);
 			}
 			GameObject hint = Art.Child(portal.transform, "Hint", disappear);
 			hint.AddComponent<Hint>();
@@ -65,7 +65,7 @@ namespace Example
 			GameObject subway = Art.Child(parent, "Subway", position);
 			Subway controller = subway.AddComponent<Subway>();
 			subway.AddComponent<Wrap>();
-			subway.AddComponent<AudioSet>().Entries = new[] { Entry("Run", true), Entry("Brake", false), Entry("Ding", false) };
+			Art.Set(subway.AddComponent<AudioSet>(), "m_Entries", new[] { Entry("Run", true), Entry("Brake", false), Entry("Ding", false) });
 			Transform animations = Art.Child(subway.transform, "Animations", Vector3.zero).transform;
 			foreach (var clip in new[] { ("Start", 10, 0), ("Brake", 60, 0), ("Driving", 20, -1) })
 			{

@@ -49,7 +49,7 @@ namespace Example
 		public static void Async(MeshAnimator animator, string path)
 		{
 			Host.RegisterAsset(path, animator.AnimationAsset);
-			animator.AnimationAssetPath = path;
+			Art.Set(animator, "m_AnimationAssetPath", path);
 		}
 
 		// "Hint" on the trap with a "Shape" at each element (its mesh authored in design pixels).

@@ -165,7 +165,7 @@ namespace Game.Tests
 				radio = AmbienceScenes.SoundProp(actions, "Radio", new Vector3(14f, 7f, 0f), 2, splash, 1f, 2.5f);
 				loop = AmbienceScenes.ProximityLoop(actions, new Vector3(13f, 7f, 0f));
 				set = Art.Child(actions, "Jukebox", Vector3.zero).AddComponent<AudioSet>();
-				set.Entries = new[] { AmbienceScenes.Entry("Tune", 1f, false, 0.8f), AmbienceScenes.Entry("Hum", 1f, true) };
+				Art.Set(set, "m_Entries", new[] { AmbienceScenes.Entry("Tune", 1f, false, 0.8f), AmbienceScenes.Entry("Hum", 1f, true) });
 			}, house: false);
 			AudioController audio = GameScene.Controller.AudioController;
 

@@ -207,11 +207,11 @@ namespace Game.Tests
 			{
 				GameObject sounds = Art.Child(a, "Sounds", Vector3.zero);
 				set = sounds.AddComponent<AudioSet>();
-				set.Entries = new[]
+				Art.Set(set, "m_Entries", new[]
 				{
 					new AudioSet.Entry { Key = "TouchBegan", Clips = new[] { Art.Clip("Began", 0.5f) } },
 					new AudioSet.Entry { Key = "TouchEnded", Clips = new[] { Art.Clip("Ended", 0.5f) } }
-				};
+				});
 				sounds.AddComponent<AudioSetExample>();
 			}, house: false);
 			Host.Step(Dt);

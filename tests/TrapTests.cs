@@ -53,8 +53,8 @@ namespace Game.Tests
 			{
 				trap = Trap<TrapController>(actions, 15f, 2, typeof(SnapToNextElementCondition), typeof(ReleaseOnEveryElementCondition), typeof(IdleWhenLastElementNotTriggeredCondition));
 				Art.Set(trap, "m_PauseCarsDuringHit", true);
-				TrapScenes.Blocking(trap, 1).ExitFrame = 5;
-				TrapScenes.Blocking(trap, 2).EarlyExitFrame = 3;
+				Art.Set(TrapScenes.Blocking(trap, 1), "m_ExitFrame", 5);
+				Art.Set(TrapScenes.Blocking(trap, 2), "m_EarlyExitFrame", 3);
 				car = AmbienceScenes.Car(actions, "Car", 30f);
 			}, false);
 			PlayerController player = GameScene.Player;
@@ -265,7 +265,7 @@ namespace Game.Tests
 			GameScene.Load(actions =>
 			{
 				copter = TrapScenes.CarrotCopter(actions, new Vector3(15f, 7f, 0f));
-				TrapScenes.Blocking(copter, 1).ExitFrame = 10;
+				Art.Set(TrapScenes.Blocking(copter, 1), "m_ExitFrame", 10);
 				landing = Trap<TrapController>(actions, 20f, 1, typeof(SnapToNextElementCondition), typeof(ReleaseOnEveryElementCondition));
 			}, false);
 			PlayerController player = GameScene.Player;

@@ -22,19 +22,16 @@ namespace IxneTro
 		public Mesh[] Meshes
 		{
 			get { return m_Meshes; }
-			set { m_Meshes = value; }
 		}
 
 		public int FrameRate
 		{
 			get { return m_FrameRate; }
-			set { m_FrameRate = value; }
 		}
 
 		public MeshAnimationAudio Audio
 		{
 			get { return m_Audio; }
-			set { m_Audio = value; }
 		}
 
 		#endregion

@@ -26,11 +26,6 @@ namespace IxneTro
 			return m_AudioClips.TryGetValue(index, out clips) ? clips : null;
 		}
 
-		public void SetAudioClips(int index, AudioClip[] clips)
-		{
-			m_AudioClips[index] = clips;
-		}
-
 		#endregion
 
 	}

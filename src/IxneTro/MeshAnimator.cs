@@ -50,22 +50,8 @@ namespace IxneTro
 			}
 		}
 
-		public MeshAnimationAsset AnimationAsset
-		{
-			get { return IsAsync ? m_LoadedAsset : m_AnimationAsset; }
-			set
-			{
-				m_AnimationAsset = value;
-				Show();
-			}
-		}
-
-		public string AnimationAssetPath
-		{
-			get { return m_AnimationAssetPath; }
-			set { m_AnimationAssetPath = value; }
-		}
-
+		public MeshAnimationAsset AnimationAsset { get { return IsAsync ? m_LoadedAsset : m_AnimationAsset; } }
+		public string AnimationAssetPath { get { return m_AnimationAssetPath; } }
 		public bool IsAsync { get { return !string.IsNullOrEmpty(m_AnimationAssetPath); } }
 		public bool IsLoaded { get { return !IsAsync || m_LoadedAsset; } }
 

@@ -37,16 +37,6 @@ namespace JalteTra
 
 		#endregion
 
-		#region Properties
-
-		public Entry[] Entries
-		{
-			get { return m_Entries; }
-			set { m_Entries = value; }
-		}
-
-		#endregion
-
 		#region Methods
 
 		public void Play(string key)

@@ -19,22 +19,18 @@ namespace App.Game.Players
         public PlayerBlockingDirection EnterDirection
         {
             get { return m_EnterDirection; }
-            set { m_EnterDirection = value; }
         }
         public PlayerBlockingDirection ExitDirection
         {
             get { return m_ExitDirection; }
-            set { m_ExitDirection = value; }
         }
         public int ExitFrame
         {
             get { return m_ExitFrame; }
-            set { m_ExitFrame = value; }
         }
         public int EarlyExitFrame
         {
             get { return m_EarlyExitFrame; }
-            set { m_EarlyExitFrame = value; }
         }
 
         public Vector3 InPosition
