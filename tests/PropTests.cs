@@ -91,7 +91,7 @@ namespace Game.Tests
 
 			Assert.True(RunUntil(() => pigeon.transform.position == start, 10f));
 			Assert.Equal("Invisible", renderer.sharedMaterial.name);
-			Assert.Equal(1, animator.Animation.Meshes.Length);
+			Assert.Single(animator.Animation.Meshes);
 
 			GameScene.Tap(new Vector3(7f, 8f, 0f));
 			Host.Run(2.5f);
@@ -146,7 +146,7 @@ namespace Game.Tests
 			PigeonWireTouchPoint[] perches = pigeons.Select(p => p.transform.parent.GetComponent<PigeonWireTouchPoint>()).ToArray();
 			Assert.All(perches, p => Assert.True(p && p.IsPigeonsPerch && p != points[0] && p != points[19]));
 			Assert.Equal(3, perches.Distinct().Count());
-			Assert.All(pigeons, p => Assert.Equal(1, p.GetComponent<MeshAnimator>().Animation.Meshes.Length));
+			Assert.All(pigeons, p => Assert.Single(p.GetComponent<MeshAnimator>().Animation.Meshes));
 		}
 
 		[Fact]
