@@ -47,13 +47,11 @@ namespace Example
 			AudioSource horn = car.AddComponent<AudioSource>();
 			horn.playOnAwake = false;
 			horn.clip = Art.Clip("Horn", 0.5f);
-			Quad(car.transform, "CarBody", Vector3.zero, 1.6f, 1f);
+			Art.Quad(car.transform, "CarBody", Vector3.zero, 1.6f, 1f);
 			Art.Child(car.transform, "BackWheel", new Vector3(-0.5f, -0.5f, 0f)).AddComponent<Rigidbody2D>();
 			Art.Child(car.transform, "FrontWheel", new Vector3(0.5f, -0.5f, 0f)).AddComponent<Rigidbody2D>();
 			GameObject touch = Art.Child(car.transform, "Touch", Vector3.zero);
-			BoxCollider box = touch.AddComponent<BoxCollider>();
-			box.size = new Vector3(1.6f, 1f, 1f);
-			box.isTrigger = true;
+			Art.Box(touch, new Vector3(1.6f, 1f, 1f)).isTrigger = true;
 			touch.AddComponent<TouchTrigger>();
 			touch.AddComponent<CarTouchTrigger>();
 			return car.AddComponent<Car>();
@@ -66,9 +64,9 @@ namespace Example
 			light.layer = LayerMask.NameToLayer("CarObstacle");
 			light.AddComponent<BoxCollider2D>().size = new Vector2(0.2f, 3f);
 			TrafficLight trafficLight = light.AddComponent<TrafficLight>();
-			Art.Set(trafficLight, "m_GreenLight", Quad(light.transform, "Green", new Vector3(0f, 0.4f, 0f), 0.3f, 0.3f).GetComponent<MeshRenderer>());
-			Art.Set(trafficLight, "m_YellowLight", Quad(light.transform, "Yellow", new Vector3(0f, 0.8f, 0f), 0.3f, 0.3f).GetComponent<MeshRenderer>());
-			Art.Set(trafficLight, "m_RedLight", Quad(light.transform, "Red", new Vector3(0f, 1.2f, 0f), 0.3f, 0.3f).GetComponent<MeshRenderer>());
+			Art.Set(trafficLight, "m_GreenLight", Art.Quad(light.transform, "Green", new Vector3(0f, 0.4f, 0f), 0.3f, 0.3f).GetComponent<MeshRenderer>());
+			Art.Set(trafficLight, "m_YellowLight", Art.Quad(light.transform, "Yellow", new Vector3(0f, 0.8f, 0f), 0.3f, 0.3f).GetComponent<MeshRenderer>());
+			Art.Set(trafficLight, "m_RedLight", Art.Quad(light.transform, "Red", new Vector3(0f, 1.2f, 0f), 0.3f, 0.3f).GetComponent<MeshRenderer>());
 			return trafficLight;
 		}
 
@@ -141,23 +139,23 @@ namespace Example
 			FixMaterials fix = facade.AddComponent<FixMaterials>();
 			Art.Set(fix, "m_BadMaterials", new[] { "Bad" });
 			Art.Set(fix, "m_ReplacementMatertial", new Material((Shader)null) { name = "Good" });
-			Quad(facade.transform, "Bricks", Vector3.zero, 2f, 2f).GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "Bad" };
-			Quad(facade.transform, "Door", Vector3.down, 1f, 1f).GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "Wood" };
+			Art.Quad(facade.transform, "Bricks", Vector3.zero, 2f, 2f).GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "Bad" };
+			Art.Quad(facade.transform, "Door", Vector3.down, 1f, 1f).GetComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null) { name = "Wood" };
 
-			SetCitySpotlightColours spotlight = Quad(actions, "Spotlight", new Vector3(16f, 10f, 2f), 1f, 4f).AddComponent<SetCitySpotlightColours>();
+			SetCitySpotlightColours spotlight = Art.Quad(actions, "Spotlight", new Vector3(16f, 10f, 2f), 1f, 4f).AddComponent<SetCitySpotlightColours>();
 			Art.Set(spotlight, "m_Top", new Color(1f, 1f, 0.5f, 0f));
 			Art.Set(spotlight, "m_Bottom", Color.yellow);
 			Material glass = new Material((Shader)null) { name = "Glass" };
-			Quad(actions, "Window", new Vector3(14f, 9f, 1f), 1f, 1f).AddComponent<WindowGlowPulse>().GetComponent<MeshRenderer>().sharedMaterial = glass;
-			Quad(actions, "FarWindow", new Vector3(40f, 9f, 1f), 1f, 1f).AddComponent<WindowGlowPulse>().GetComponent<MeshRenderer>().sharedMaterial = glass;
+			Art.Quad(actions, "Window", new Vector3(14f, 9f, 1f), 1f, 1f).AddComponent<WindowGlowPulse>().GetComponent<MeshRenderer>().sharedMaterial = glass;
+			Art.Quad(actions, "FarWindow", new Vector3(40f, 9f, 1f), 1f, 1f).AddComponent<WindowGlowPulse>().GetComponent<MeshRenderer>().sharedMaterial = glass;
 			Art.Child(actions, "Seam", new Vector3(20f, 9f, 15f)).AddComponent<SeamHelper>();
 
-			GameObject lamp = Quad(actions, "Lamp", new Vector3(10f, StreetY + 1.5f, 0f), 0.3f, 3f);
+			GameObject lamp = Art.Quad(actions, "Lamp", new Vector3(10f, StreetY + 1.5f, 0f), 0.3f, 3f);
 			StreetLamp streetLamp = lamp.AddComponent<StreetLamp>();
 			Art.Set(streetLamp, "m_OnState", Art.Asset(1));
 			Art.Set(streetLamp, "m_OffState", Art.Asset(1));
 			lamp.AddComponent<PowerObserver>();
-			Quad(lamp.transform, "Glow", new Vector3(0f, 1.5f, 0f), 1f, 1f).AddComponent<StreetLampGlow>();
+			Art.Quad(lamp.transform, "Glow", new Vector3(0f, 1.5f, 0f), 1f, 1f).AddComponent<StreetLampGlow>();
 
 			Transform house = actions.Find("House");
 			if (house)
@@ -175,12 +173,5 @@ namespace Example
 			return new AudioSet.Entry { Key = key, Clips = new[] { Art.Clip(key, seconds), Art.Clip(key + "2", seconds) }, Loop = loop, Volume = volume };
 		}
 
-		public static GameObject Quad(Transform parent, string name, Vector3 localPosition, float width, float height)
-		{
-			GameObject quad = Art.Child(parent, name, localPosition);
-			quad.AddComponent<MeshFilter>().sharedMesh = Art.Quad(width, height);
-			quad.AddComponent<MeshRenderer>();
-			return quad;
-		}
 	}
 }

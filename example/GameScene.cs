@@ -51,8 +51,8 @@ namespace Example
 			GameObject camera = Art.Child(cameraController.transform, "Camera", Vector3.zero);
 			camera.AddComponent<Camera>();
 			camera.AddComponent<SceneCamera>();
-			GameObject home = Quad(camera.transform, "HomeButton", new Vector3(-1.3f, 0.95f, 2f), 0.3f);
-			Box(home, new Vector3(0.3f, 0.3f, 0.1f));
+			GameObject home = Art.Quad(camera.transform, "HomeButton", new Vector3(-1.3f, 0.95f, 2f), 0.3f, 0.3f);
+			Art.Box(home, new Vector3(0.3f, 0.3f, 0.1f));
 			home.AddComponent<HomeButton>();
 
 			BuildPlayer(contents.transform);
@@ -77,7 +77,7 @@ namespace Example
 			CapsuleCollider capsule = player.AddComponent<CapsuleCollider>();
 			capsule.radius = 0.4f;
 			capsule.height = 1.2f;
-			Art.Set(player.AddComponent<AudioSet>(), "m_Entries", new[] { Entry("Copter", 1f, true) });
+			Art.Set(player.AddComponent<AudioSet>(), "m_Entries", new[] { Art.Entry("Copter", 1f, true) });
 
 			Transform animations = Art.Child(player.transform, "Animations", Vector3.zero).transform;
 			foreach (var (name, frames, loop) in new[] { ("Idle", 30, -1), ("IdleToTurn", 6, 0), ("Turn", 9 * 16, 0), ("TurnToIdle", 6, 0),
@@ -88,9 +88,9 @@ namespace Example
 			}
 
 			Art.Child(player.transform, "CarrotCopterParticles", new Vector3(-0.5f, 0f, 0f)).AddComponent<ParticleSystem>();
-			GameObject doneFrame = Quad(Art.Child(player.transform, "CarrotCopterDone", Vector3.zero).transform, "DoneFrame", Vector3.zero, 1f);
+			GameObject doneFrame = Art.Quad(Art.Child(player.transform, "CarrotCopterDone", Vector3.zero).transform, "DoneFrame", Vector3.zero, 1f, 1f);
 			doneFrame.GetComponent<MeshRenderer>().enabled = false;
-			Art.Set(doneFrame.AddComponent<AudioSet>(), "m_Entries", new[] { Entry("Done", 1f, false) });
+			Art.Set(doneFrame.AddComponent<AudioSet>(), "m_Entries", new[] { Art.Entry("Done", 1f, false) });
 			doneFrame.AddComponent<CarrotCopterDone>();
 		}
 
@@ -122,31 +122,11 @@ namespace Example
 			blocking.AddComponent<PlayerBlocking>();
 			Art.Child(element.transform, "CameraBlocking", new Vector3(0f, 1f, 0f)).AddComponent<CameraBlocking>();
 			GameObject trigger = Art.Child(element.transform, "Trigger", Vector3.zero);
-			Box(trigger, new Vector3(3f, 2.5f, 1f)).isTrigger = true;
+			Art.Box(trigger, new Vector3(3f, 2.5f, 1f)).isTrigger = true;
 			trigger.AddComponent<PlayerTrigger>();
 			trigger.AddComponent<PlayerTriggerAdaptor>();
 			trigger.AddComponent<TouchTrigger>();
 			return flowElement;
-		}
-
-		static GameObject Quad(Transform parent, string name, Vector3 localPosition, float size)
-		{
-			GameObject gameObject = Art.Child(parent, name, localPosition);
-			gameObject.AddComponent<MeshFilter>().mesh = Art.Quad(size, size);
-			gameObject.AddComponent<MeshRenderer>();
-			return gameObject;
-		}
-
-		static BoxCollider Box(GameObject gameObject, Vector3 size)
-		{
-			BoxCollider box = gameObject.AddComponent<BoxCollider>();
-			box.size = size;
-			return box;
-		}
-
-		static AudioSet.Entry Entry(string key, float seconds, bool loop)
-		{
-			return new AudioSet.Entry { Key = key, Clips = new[] { Art.Clip(key, seconds) }, Loop = loop };
 		}
 
 		#region Lookups

@@ -17,8 +17,8 @@ namespace Example
 		public static FireworkController Firework(Transform parent, Vector3 position, FireworkColorPreset preset)
 		{
 			GameObject firework = Art.Child(parent, "Firework", position);
-			Quad(firework.transform, "Glow", Vector3.zero, 1.5f);
-			Quad(firework.transform, "Mesh", Vector3.zero, 1f);
+			Art.Quad(firework.transform, "Glow", Vector3.zero, 1.5f, 1.5f);
+			Art.Quad(firework.transform, "Mesh", Vector3.zero, 1f, 1f);
 			ParticleSystem burst = Art.Child(firework.transform, "Burst", Vector3.zero).AddComponent<ParticleSystem>();
 			burst.loop = false;
 			burst.emissionRate = 0f;
@@ -42,10 +42,10 @@ namespace Example
 			Material normal = new Material((Shader)null) { name = "Pigeon" };
 			pigeon.GetComponent<MeshRenderer>().sharedMaterial = normal;
 			pigeon.AddComponent<Wrap>();
-			Box(pigeon, new Vector3(0.6f, 0.6f, 1f));
+			Art.Box(pigeon, new Vector3(0.6f, 0.6f, 1f)).isTrigger = true;
 			pigeon.AddComponent<Rigidbody>().isKinematic = true;
 			pigeon.AddComponent<TouchTrigger>();
-			Art.Set(pigeon.AddComponent<AudioSet>(), "m_Entries", Entries("Fly"));
+			Art.Set(pigeon.AddComponent<AudioSet>(), "m_Entries", new[] { Art.Entry("Fly", 0.5f, false) });
 			PigeonFlyAway flyAway = pigeon.AddComponent<PigeonFlyAway>();
 			Art.Set(flyAway, "m_FlightDirection", 1);
 			Art.Set(flyAway, "m_TakeOff", Art.Asset(8, 0.5f, 0.5f));
@@ -74,7 +74,7 @@ namespace Example
 			pigeons.AddComponent<PigeonsOnWireController>();
 			MeshAnimator seed = Art.Animator(pigeons.transform, "Pigeon", 1, 0.4f, 0.4f);
 			seed.transform.localPosition = new Vector3(0f, 0f, -0.01f);
-			Art.Set(seed.gameObject.AddComponent<AudioSet>(), "m_Entries", Entries("Fly"));
+			Art.Set(seed.gameObject.AddComponent<AudioSet>(), "m_Entries", new[] { Art.Entry("Fly", 0.5f, false) });
 			PigeonOnWire pigeon = seed.gameObject.AddComponent<PigeonOnWire>();
 			Art.Set(pigeon, "m_Idle", seed.AnimationAsset);
 			Art.Set(pigeon, "m_TakeOff", Art.Asset(8, 0.4f, 0.4f));
@@ -88,9 +88,9 @@ namespace Example
 		public static CloudController Cloud(Transform actions, Vector3 position)
 		{
 			Transform clouds = actions.parent.Find("Clouds") ?? Art.Child(actions.parent, "Clouds", Vector3.zero).transform;
-			GameObject cloud = Quad(clouds, "Cloud", position, 2f);
+			GameObject cloud = Art.Quad(clouds, "Cloud", position, 2f, 2f);
 			cloud.AddComponent<Wrap>();
-			Box(cloud, new Vector3(2f, 1f, 1f));
+			Art.Box(cloud, new Vector3(2f, 1f, 1f)).isTrigger = true;
 			cloud.AddComponent<TouchTrigger>();
 			cloud.AddComponent<BounceScaleBehaviour>();
 			return cloud.AddComponent<CloudController>();
@@ -104,14 +104,14 @@ namespace Example
 			sphere.isTrigger = true;
 			sphere.radius = 1f;
 			eye.AddComponent<Rigidbody>().isKinematic = true;
-			GameObject pupil = Quad(eye.transform, "Pupil", new Vector3(0f, 0f, -0.01f), 0.15f);
+			GameObject pupil = Art.Quad(eye.transform, "Pupil", new Vector3(0f, 0f, -0.01f), 0.15f, 0.15f);
 			Art.Child(pupil.transform, "MaxDistanceX", new Vector3(0.1f, 0f, 0f));
 			Art.Child(pupil.transform, "MaxDistanceY", new Vector3(0f, 0.05f, 0f));
-			Quad(eye.transform, "VisibilityCheck", Vector3.zero, 0.5f);
+			Art.Quad(eye.transform, "VisibilityCheck", Vector3.zero, 0.5f, 0.5f);
 			GameObject lids = Art.Child(eye.transform, "Lids", Vector3.zero);
-			Quad(lids.transform, "Top", new Vector3(0f, 0.3f, -0.02f), 0.5f);
-			Quad(lids.transform, "Bottom", new Vector3(0f, -0.3f, -0.02f), 0.5f);
-			Art.Set(lids.AddComponent<AudioSet>(), "m_Entries", Entries("Open"));
+			Art.Quad(lids.transform, "Top", new Vector3(0f, 0.3f, -0.02f), 0.5f, 0.5f);
+			Art.Quad(lids.transform, "Bottom", new Vector3(0f, -0.3f, -0.02f), 0.5f, 0.5f);
+			Art.Set(lids.AddComponent<AudioSet>(), "m_Entries", new[] { Art.Entry("Open", 0.5f, false) });
 			EyeLidController lidController = lids.AddComponent<EyeLidController>();
 			TrackingEye trackingEye = eye.AddComponent<TrackingEye>();
 			if (slave)
@@ -129,30 +129,11 @@ namespace Example
 			poop.AddComponent<MeshFilter>();
 			poop.AddComponent<MeshRenderer>();
 			poop.AddComponent<Wrap>().enabled = false;
-			Art.Set(poop.AddComponent<AudioSet>(), "m_Entries", Entries("Poop"));
+			Art.Set(poop.AddComponent<AudioSet>(), "m_Entries", new[] { Art.Entry("Poop", 0.5f, false) });
 			PigeonPoop pigeonPoop = poop.AddComponent<PigeonPoop>();
 			Art.Set(pigeonPoop, "m_FallingPoops", new[] { Art.Asset(1, 0.1f, 0.1f) });
 			Art.Set(pigeonPoop, "m_GroundedPoops", new[] { Art.Asset(1, 0.2f, 0.05f) });
 		}
 
-		static GameObject Quad(Transform parent, string name, Vector3 localPosition, float size)
-		{
-			GameObject gameObject = Art.Child(parent, name, localPosition);
-			gameObject.AddComponent<MeshFilter>().mesh = Art.Quad(size, size);
-			gameObject.AddComponent<MeshRenderer>();
-			return gameObject;
-		}
-
-		static void Box(GameObject gameObject, Vector3 size)
-		{
-			BoxCollider box = gameObject.AddComponent<BoxCollider>();
-			box.size = size;
-			box.isTrigger = true;
-		}
-
-		static AudioSet.Entry[] Entries(string key)
-		{
-			return new[] { new AudioSet.Entry { Key = key, Clips = new[] { Art.Clip(key, 0.5f) } } };
-		}
 	}
 }

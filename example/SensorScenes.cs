@@ -30,10 +30,7 @@ namespace Example
 			Transform flow = Flow(sensor.transform, "Flow", Vector3.zero);
 			Art.Animator(flow, "Idle", 20, 1f, 1f, -1);
 			GameScene.Element(flow, "Element1", 10, Vector3.zero);
-			GameObject loader = Art.Child(sensor.transform, "Loader", Vector3.zero);
-			loader.AddComponent<MeshFilter>().mesh = Art.Quad(2f, 2f);
-			loader.AddComponent<MeshRenderer>();
-			loader.AddComponent<SensorLoader>();
+			Art.Quad(sensor.transform, "Loader", Vector3.zero, 2f, 2f).AddComponent<SensorLoader>();
 			return controller;
 		}
 
@@ -65,7 +62,7 @@ namespace Example
 			GameObject subway = Art.Child(parent, "Subway", position);
 			Subway controller = subway.AddComponent<Subway>();
 			subway.AddComponent<Wrap>();
-			Art.Set(subway.AddComponent<AudioSet>(), "m_Entries", new[] { Entry("Run", true), Entry("Brake", false), Entry("Ding", false) });
+			Art.Set(subway.AddComponent<AudioSet>(), "m_Entries", new[] { Art.Entry("Run", 1f, true), Art.Entry("Brake", 1f, false), Art.Entry("Ding", 1f, false) });
 			Transform animations = Art.Child(subway.transform, "Animations", Vector3.zero).transform;
 			foreach (var clip in new[] { ("Start", 10, 0), ("Brake", 60, 0), ("Driving", 20, -1) })
 			{
@@ -114,11 +111,6 @@ namespace Example
 			flow.AddComponent<FixedFlow>();
 			flow.AddComponent<IxneTro.MeshSet>();
 			return flow.transform;
-		}
-
-		static AudioSet.Entry Entry(string key, bool loop)
-		{
-			return new AudioSet.Entry { Key = key, Clips = new[] { Art.Clip(key, 1f) }, Loop = loop };
 		}
 
 	}

@@ -36,7 +36,7 @@ namespace Example
 				element.transform.localPosition = new Vector3(4f * (i - 1), 0f, 0f);
 				element.transform.Find("Trigger").GetComponent<BoxCollider>().size = Vector3.one;
 			}
-			AmbienceScenes.Quad(trap.transform, "Loader", Vector3.zero, 1f, 1f).AddComponent<TrapLoader>();
+			Art.Quad(trap.transform, "Loader", Vector3.zero, 1f, 1f).AddComponent<TrapLoader>();
 			return controller;
 		}
 
@@ -85,7 +85,7 @@ namespace Example
 			Art.Animator(flow, "Idle2", 2, 2f, 2.5f, -1);
 
 			Transform props = Art.Child(actions, "Powered", position + new Vector3(-2f, 2f, 0f)).transform;
-			AmbienceScenes.Quad(Prop<StreetLamp>(props, true).transform, "Glow", Vector3.up, 0.5f, 0.5f).AddComponent<StreetLampGlow>();
+			Art.Quad(Prop<StreetLamp>(props, true).transform, "Glow", Vector3.up, 0.5f, 0.5f).AddComponent<StreetLampGlow>();
 			Art.Set(Prop<Window>(props, true), "m_FlipBetweenOnAndOff", false);
 			Prop<NeonSign>(props, true);
 			Prop<Entrance>(props, true);
@@ -100,7 +100,7 @@ namespace Example
 
 		static T Prop<T>(Transform parent, bool states) where T : MonoBehaviour
 		{
-			GameObject prop = AmbienceScenes.Quad(parent, typeof(T).Name, Vector3.zero, 0.5f, 0.5f);
+			GameObject prop = Art.Quad(parent, typeof(T).Name, Vector3.zero, 0.5f, 0.5f);
 			T powered = prop.AddComponent<T>();
 			if (states)
 			{
@@ -117,8 +117,8 @@ namespace Example
 			CarrotCopterController trap = Trap<CarrotCopterController>(actions, "CarrotCopter", position, typeof(FixedFlow), 1, 20,
 				typeof(SnapToNextElementCondition), typeof(ReleaseOnEveryElementCondition));
 			GameObject cave = Art.Child(trap.transform, "CopterCaveBase", new Vector3(0f, -1.5f, 0f));
-			AmbienceScenes.Quad(cave.transform, "RedLight", Vector3.left * 0.3f, 0.2f, 0.2f);
-			AmbienceScenes.Quad(cave.transform, "GreenLight", Vector3.right * 0.3f, 0.2f, 0.2f);
+			Art.Quad(cave.transform, "RedLight", Vector3.left * 0.3f, 0.2f, 0.2f);
+			Art.Quad(cave.transform, "GreenLight", Vector3.right * 0.3f, 0.2f, 0.2f);
 			cave.AddComponent<CopterCaveBase>();
 			return trap;
 		}

@@ -94,7 +94,7 @@ namespace Game.Tests
 			{
 				near = AmbienceScenes.Car(actions, "Car", 10f);
 				far = AmbienceScenes.Car(actions, "FarCar", 42f);
-				AmbienceScenes.Quad(actions, "Building", new Vector3(20f, 9f, 0f), 4f, 6f).AddComponent<Wrap>();
+				Art.Quad(actions, "Building", new Vector3(20f, 9f, 0f), 4f, 6f).AddComponent<Wrap>();
 			}, house: false);
 			CarsController.Instance.PauseAllCars();
 			Host.Step(Frame);

@@ -17,13 +17,6 @@ namespace Game.Tests
 		// A seed under which the pigeon's first take-off drops its poop (a 30 % chance).
 		const int PoopSeed = 3;
 
-		// Steps frames until done holds or the seconds pass; says whether it holds.
-		static bool RunUntil(Func<bool> done, float seconds)
-		{
-			for (float t = 0f; t < seconds && !done(); t += Frame) Host.Step(Frame);
-			return done();
-		}
-
 		[Fact]
 		public void J20_FireworkReadiesFiresCompletesAndRearmsOnceThePlayerLeaves()
 		{
@@ -78,7 +71,7 @@ namespace Game.Tests
 			// The player flies through the pigeon to a point beyond it.
 			UnityEngine.Random.InitState(PoopSeed);
 			GameScene.Tap(new Vector3(17f, 9.3f, 0f));
-			Assert.True(RunUntil(() => animator.Animation.Meshes.Length == 8, 1f));
+			Assert.True(Frames.Until(() => animator.Animation.Meshes.Length == 8, 1f));
 			Assert.True(pigeon.transform.Find("Fly").GetComponent<AudioSource>().isPlaying);
 			Assert.NotEqual(pigeon.transform, poop.parent);
 			Assert.True(poop.GetComponent<MeshRenderer>().enabled);
@@ -89,7 +82,7 @@ namespace Game.Tests
 			Assert.True(poop.position.y <= 6.4f);
 			Assert.Equal(0.2f, poop.GetComponent<MeshFilter>().sharedMesh.bounds.size.x, 3);
 
-			Assert.True(RunUntil(() => pigeon.transform.position == start, 10f));
+			Assert.True(Frames.Until(() => pigeon.transform.position == start, 10f));
 			Assert.Equal("Invisible", renderer.sharedMaterial.name);
 			Assert.Single(animator.Animation.Meshes);
 

@@ -14,15 +14,6 @@ namespace Game.Tests
 {
 	public class SensorPortalSubwayTests
 	{
-		const float Frame = 1f / 30f;
-
-		// Steps frames until the condition holds, at most `seconds`; whether it held.
-		static bool Until(Func<bool> condition, float seconds)
-		{
-			for (float t = 0f; t < seconds && !condition(); t += Frame) Host.Step(Frame);
-			return condition();
-		}
-
 		[Fact]
 		public void J18_SensorIsHitByThePlayerThenIdlesAndADisabledOneIgnoresHim()
 		{
@@ -33,30 +24,30 @@ namespace Game.Tests
 			Assert.Equal(SensorState.Idle, sensor.State);
 
 			GameScene.Tap(at);
-			Assert.True(Until(() => sensor.State == SensorState.Hit, 3f));
+			Assert.True(Frames.Until(() => sensor.State == SensorState.Hit, 3f));
 			Assert.True(sensor.Flow.Current.HitAnimator.IsPlaying);
 			Assert.True(sensor.GetComponentInChildren<ParticleSystem>().isPlaying);
 			AudioSource source = sensor.GetComponent<AudioSource>();
 			Assert.True(source.isPlaying);
 			Assert.Contains(source.clip.name, new[] { "Boing", "Pop" });
-			Assert.True(Until(() => sensor.State == SensorState.Done, 1f));
+			Assert.True(Frames.Until(() => sensor.State == SensorState.Done, 1f));
 			Assert.True(sensor.Flow.Current.DoneAnimator.IsPlaying);
-			Assert.True(Until(() => sensor.State == SensorState.Idle, 1f));
+			Assert.True(Frames.Until(() => sensor.State == SensorState.Idle, 1f));
 			Assert.True(sensor.IdleAnimator.IsPlaying);
 
 			GameScene.Tap(new Vector3(10f, 7f, 0f));
-			Assert.True(Until(() => !sensor.Flow.Elements[0].IsColliding, 3f));
+			Assert.True(Frames.Until(() => !sensor.Flow.Elements[0].IsColliding, 3f));
 			sensor.enabled = false;
 			GameScene.Tap(at);
-			Assert.True(Until(() => sensor.Flow.Elements[0].IsColliding, 3f));
+			Assert.True(Frames.Until(() => sensor.Flow.Elements[0].IsColliding, 3f));
 			Host.Run(0.5f);
 			Assert.Equal(SensorState.Idle, sensor.State);
 
 			sensor.enabled = true;
 			GameScene.Tap(new Vector3(10f, 7f, 0f));
-			Assert.True(Until(() => !sensor.Flow.Elements[0].IsColliding, 3f));
+			Assert.True(Frames.Until(() => !sensor.Flow.Elements[0].IsColliding, 3f));
 			GameScene.Tap(at);
-			Assert.True(Until(() => sensor.State == SensorState.Hit, 3f));
+			Assert.True(Frames.Until(() => sensor.State == SensorState.Hit, 3f));
 		}
 
 		[Fact]
@@ -70,7 +61,7 @@ namespace Game.Tests
 
 			var states = new List<PortalState> { portal.State };
 			GameScene.Tap(disappear);
-			Until(() =>
+			Frames.Until(() =>
 			{
 				if (states.Last() != portal.State) states.Add(portal.State);
 				return states.Count > 1 && portal.State == PortalState.Idle;
@@ -109,7 +100,7 @@ namespace Game.Tests
 			Transform wheel = subway.GetComponentInChildren<SubwayWheel>().transform;
 			float angle = wheel.localEulerAngles.z;
 			bool waved = false;
-			Func<Subway.SubwayState, float, bool> until = (state, seconds) => Until(() =>
+			Func<Subway.SubwayState, float, bool> until = (state, seconds) => Frames.Until(() =>
 			{
 				waved |= creatures.Any(c => c.MeshSet.FindAnimator("Wave").IsPlaying);
 				return subway.State == state;
@@ -141,11 +132,11 @@ namespace Game.Tests
 			Assert.Equal(Subway.SubwayState.Idle, subway.State);
 			Assert.Equal(TrapState.Trapped, trap.State);
 			Assert.Equal("Element2", trap.Flow.Current.name);
-			Assert.True(Until(() => trap.State == TrapState.Done, 1f));
+			Assert.True(Frames.Until(() => trap.State == TrapState.Done, 1f));
 			Assert.False(GameScene.Player.IsInSubway);
 			Assert.Equal(PlayerState.Idle, GameScene.Player.State);
 			GameScene.Tap(subway.transform.position + new Vector3(8f, 0f, 0f));
-			Assert.True(Until(() => trap.State == TrapState.Idle, 3f));
+			Assert.True(Frames.Until(() => trap.State == TrapState.Idle, 3f));
 		}
 
 		[Fact]

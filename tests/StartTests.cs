@@ -146,9 +146,7 @@ namespace Game.Tests
 				root.AddComponent<GameSceneController>();
 				GameObject camera = Art.Child(root.transform, "Camera", new Vector3(0f, 0f, -10f));
 				camera.AddComponent<Camera>();
-				GameObject button = Art.Child(camera.transform, "HomeButton", new Vector3(0f, 0f, 2f));
-				button.AddComponent<MeshFilter>().mesh = Art.Quad(0.3f, 0.3f);
-				button.AddComponent<MeshRenderer>();
+				GameObject button = Art.Quad(camera.transform, "HomeButton", new Vector3(0f, 0f, 2f), 0.3f, 0.3f);
 				home = button.AddComponent<HomeButton>();
 			});
 			SceneManager.LoadScene("Plain");

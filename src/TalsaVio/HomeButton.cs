@@ -15,7 +15,7 @@ namespace TalsaVio
 
 		#region Fields
 
-		[SerializeField]
+		[NonSerialized]
 		private Camera m_Camera;
 
 		[NonSerialized]
@@ -31,20 +31,15 @@ namespace TalsaVio
 		public Action Action { get; set; }
 
 		/// <summary>
-		/// The camera that renders the button: the serialized one, else one above it, else the first
-		/// under its root.
+		/// The camera the button sits on, which renders it.
 		/// </summary>
-		public Camera Camera
+		private Camera Camera
 		{
 			get
 			{
 				if (m_Camera == null)
 				{
 					m_Camera = GetComponentInParent<Camera>();
-				}
-				if (m_Camera == null)
-				{
-					m_Camera = GetComponent<Transform>().root.GetComponentInChildren<Camera>();
 				}
 				return m_Camera;
 			}
