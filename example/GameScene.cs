@@ -61,6 +61,7 @@ namespace Example
 			AudioSource source = music.AddComponent<AudioSource>();
 			source.clip = Art.Clip("Music", 60f);
 			source.loop = true;
+			source.playOnAwake = false;
 			music.AddComponent<MusicController>();
 
 			Transform actions = Art.Child(contents.transform, "Actions", Vector3.zero).transform;
@@ -99,6 +100,7 @@ namespace Example
 		{
 			GameObject house = Art.Child(actions, "House", HousePosition);
 			house.AddComponent<HouseController>();
+			house.AddComponent<Wrap>();
 			GameObject flow = Art.Child(house.transform, "Flow", Vector3.zero);
 			flow.AddComponent<FixedFlow>();
 			flow.AddComponent<MeshSet>();

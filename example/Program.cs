@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using App.Game.Actions.Concrete;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -20,10 +21,17 @@ namespace Example
 			string script = args.Length > 0 && args[0] != "-" ? File.ReadAllText(args[0]) : Console.In.ReadToEnd();
 			float more = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 5f;
 			List<string[]> touches = new List<string[]>();
-			foreach (string line in script.Split('\n'))
+			string[] lines = script.Split('\n');
+			for (int i = 0; i < lines.Length; i++)
 			{
-				string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-				if (words.Length > 0 && !words[0].StartsWith("#")) touches.Add(words);
+				string[] words = lines[i].Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+				if (words.Length == 0 || words[0].StartsWith("#")) continue;
+				if (!Valid(words))
+				{
+					Console.Error.WriteLine("touch script line " + (i + 1) + " is not \"SECONDS down|move|up [X Y]\": " + lines[i].Trim());
+					return 1;
+				}
+				touches.Add(words);
 			}
 			float end = (touches.Count > 0 ? Number(touches[touches.Count - 1][0]) : 0f) + more;
 
@@ -54,8 +62,14 @@ namespace Example
 				case "down": Host.PointerDown(point); break;
 				case "move": Host.PointerMove(point); break;
 				case "up": Host.PointerMove(point); Host.PointerUp(); break;
-				default: throw new FormatException("unknown touch: " + string.Join(" ", words));
 			}
+		}
+
+		static bool Valid(string[] words)
+		{
+			float number;
+			return (words.Length == 2 || words.Length == 4) && Array.IndexOf(new[] { "down", "move", "up" }, words[1]) >= 0 &&
+				words.Where((word, i) => i != 1).All(word => float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out number));
 		}
 
 		static string State()

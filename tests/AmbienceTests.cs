@@ -44,14 +44,14 @@ namespace Game.Tests
 			TrafficLight light = null;
 			GameScene.Load(actions =>
 			{
-				car = AmbienceScenes.Car(actions, "Car", 11f);
+				car = AmbienceScenes.Car(actions, "Car", 12f);
 				light = AmbienceScenes.TrafficLight(actions, 14f);
 			}, house: false);
 			AudioSource horn = car.GetComponent<AudioSource>();
 			System.Func<string> lit = () => string.Concat(new[] { "Green", "Yellow", "Red" }.Where(n => light.transform.Find(n).GetComponent<MeshRenderer>().enabled));
 			CarsController.Instance.PauseAllCars();
 			Host.Run(3.5f);
-			Assert.Equal(11f, car.transform.position.x, 3);
+			Assert.Equal(12f, car.transform.position.x, 3);
 			Assert.Equal("Green", lit());
 
 			GameScene.Tap(car.transform.position);
@@ -74,10 +74,10 @@ namespace Game.Tests
 				braked |= car.State == Car.CarState.Braking;
 				honked |= horn.isPlaying;
 				reversed |= car.State == Car.CarState.Reversing;
-				Assert.InRange(car.transform.position.x, 11f, 13.8f);
+				Assert.InRange(car.transform.position.x, 12f, 13.8f);
 			}
 			Assert.True(braked && honked && reversed);
-			Assert.True(car.transform.position.x > 12.5f);
+			Assert.True(car.transform.position.x > 13f);
 
 			// Green: it goes on past the light.
 			Host.Run(4.5f);

@@ -192,6 +192,14 @@ namespace Game.Tests
 			Assert.Equal(PlayerState.Idle, GameScene.Player.State);
 
 			log.Clear();
+			Press(away);
+			dispatcher.enabled = false;
+			Release();
+			dispatcher.enabled = true;
+			Host.Step(Dt);
+			Assert.Equal(new[] { "c began", "a began", "b began", "a cancelled", "b cancelled" }, log);
+
+			log.Clear();
 			dispatcher.enabled = false;
 			GameScene.Tap(away);
 			Assert.Empty(log);

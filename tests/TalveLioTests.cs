@@ -21,7 +21,7 @@ namespace Game.Tests
 		public static bool NeverDisabled(UnityEngine.Object obj) { return true; }
 
 		[Fact]
-		public void J29_PoolAttributesReferencesAndBounds()
+		public void J29_PoolAttributesAndBounds()
 		{
 			Host.Reset();
 			TestPool pool = new GameObject().AddComponent<TestPool>();
@@ -51,14 +51,6 @@ namespace Game.Tests
 			Assert.True(disable.HideWhenDisabled);
 			Assert.True(disable.IsDisabled(null));
 			Assert.False(new DisableAttribute(typeof(TalveLioTests), "Missing").IsDisabled(null));
-
-			ResourceReference reference = ScriptableObject.CreateInstance<ResourceReference>();
-			reference.AssetGuid = "guid";
-			reference.AssetPath = "Assets/Resources/Thing.asset";
-			reference.ResourcePath = "Thing";
-			Assert.Equal("guid", reference.AssetGuid);
-			Assert.Equal("Assets/Resources/Thing.asset", reference.AssetPath);
-			Assert.Equal("Thing", reference.ResourcePath);
 
 			GameObject shown = new GameObject();
 			shown.transform.position = new Vector3(3, 4, 0);

@@ -2,7 +2,8 @@
  * Turns the engine's pointer into one Touch at a time and dispatches it to observers. A new touch
  * is offered to observers by descending priority, in order of Add among equals; each observer that
  * accepts it owns it and gets its moves and its end, and after an owner that swallows touches no one
- * else is offered it. Disabled, the dispatcher dispatches nothing.
+ * else is offered it. Disabled, the dispatcher dispatches nothing; disabling it cancels the touch in
+ * progress, and its owners get that cancel.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -105,16 +106,22 @@ namespace PelneTra
 			}
 		}
 
-		protected void Ended(Vector2 position)
+		protected void Ended(Vector2 position, TouchPhase phase)
 		{
 			Touch touch = m_Touch;
 			ISingleTouchObserver[] owners = m_Owners.ToArray();
 			m_Touch = null;
 			m_Owners.Clear();
 			touch.Position = position;
-			touch.Phase = TouchPhase.Ended;
+			touch.Phase = phase;
 			foreach (ISingleTouchObserver observer in owners) {
-				if (m_Observers.Contains(observer)) {
+				if (!m_Observers.Contains(observer)) {
+					continue;
+				}
+				if (phase == TouchPhase.Cancelled) {
+					observer.OnTouchCancelled(touch);
+				}
+				else {
 					observer.OnTouchEnded(touch);
 				}
 			}
@@ -127,6 +134,13 @@ namespace PelneTra
 		protected void OnEnable()
 		{
 			s_Instance = this;
+		}
+
+		protected void OnDisable()
+		{
+			if (m_Touch != null) {
+				Ended(m_Touch.Position, TouchPhase.Cancelled);
+			}
 		}
 
 		protected void OnDestroy()
@@ -151,7 +165,7 @@ namespace PelneTra
 				}
 			}
 			if (m_Touch != null && (Input.GetMouseButtonUp(0) || !Input.GetMouseButton(0))) {
-				Ended(position);
+				Ended(position, TouchPhase.Ended);
 			}
 		}
 

@@ -75,7 +75,7 @@ namespace UnityEngine
 		}
 
 		// There are no joints or ground colliders: a body inside another body's hierarchy rides along
-		// with it and only turns.
+		// with it and only turns, and a force on the top body moves the mass of all of them.
 		private void Step(float dt)
 		{
 			if (angularVelocity != 0f) rotation += angularVelocity * dt;
@@ -83,7 +83,8 @@ namespace UnityEngine
 			bool top = transform.parent == null || transform.parent.GetComponentInParent<Rigidbody2D>() == null;
 			if (!top) return;
 
-			Vector2 v = velocity + (m_Force / mass + Physics2D.gravity * gravityScale) * dt;
+			float carried = GetComponentsInChildren<Rigidbody2D>().Sum(body => body.mass);
+			Vector2 v = velocity + (m_Force / carried + Physics2D.gravity * gravityScale) * dt;
 			v *= 1f / (1f + drag * dt);
 			velocity = v;
 			position += v * dt;
