@@ -33,10 +33,9 @@ namespace Example
 		}
 
 		// A pigeon sitting at position that flies away to the right when tapped or flown into, with its poop.
-		// Its idle is one frame: the end of any longer clip it plays once would start a take-off.
 		public static PigeonFlyAway Pigeon(Transform parent, Vector3 position)
 		{
-			MeshAnimator animator = Art.Animator(parent, "Pigeon", 1, 0.5f, 0.5f);
+			MeshAnimator animator = Art.Animator(parent, "Pigeon", 4, 0.5f, 0.5f);
 			GameObject pigeon = animator.gameObject;
 			pigeon.transform.localPosition = position;
 			Material normal = new Material((Shader)null) { name = "Pigeon" };

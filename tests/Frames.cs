@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using UnityEngine;
 
 namespace Game.Tests
@@ -12,6 +13,12 @@ namespace Game.Tests
 		{
 			for (float t = 0f; t < seconds && !condition(); t += Frame) Host.Step(Frame);
 			return condition();
+		}
+
+		// Runs action on another thread; whether it returned within ten seconds (a loop that never yields hangs it).
+		public static bool Ends(Action action)
+		{
+			return Task.Run(action).Wait(TimeSpan.FromSeconds(10));
 		}
 	}
 }

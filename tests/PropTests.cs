@@ -84,7 +84,9 @@ namespace Game.Tests
 
 			Assert.True(Frames.Until(() => pigeon.transform.position == start, 10f));
 			Assert.Equal("Invisible", renderer.sharedMaterial.name);
-			Assert.Single(animator.Animation.Meshes);
+			Host.Run(1f);
+			Assert.Equal(4, animator.Animation.Meshes.Length);
+			Assert.Equal(start, pigeon.transform.position);
 
 			GameScene.Tap(new Vector3(7f, 8f, 0f));
 			Host.Run(2.5f);

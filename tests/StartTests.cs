@@ -266,6 +266,12 @@ namespace Game.Tests
 			}
 			Assert.InRange(player.transform.position.y, 14f, App.Game.Game.HeightInMeters - 0.55f);
 			Assert.Equal(App.Game.Game.HeightInMeters - 8.66f / 2f, GameScene.Camera.transform.position.y, 1);
+
+			// Snapped to a plain point, it flies there and calls back.
+			bool snapped = false;
+			player.Snap(player.transform.position + new Vector3(-2f, 0f, 0f), () => snapped = true);
+			Assert.True(Frames.Until(() => snapped, 3f));
+			Assert.Equal(PlayerState.Snapped, player.State);
 		}
 
 		[Fact]
@@ -331,6 +337,14 @@ namespace Game.Tests
 			Host.Run(0.6f);
 			Near(Vector3.zero, lens.localPosition);
 			Near(Vector3.zero, lens.localEulerAngles);
+
+			// A snap during a shake leaves the shake to reset the lens.
+			camera.Shake(1f, 0.5f);
+			Host.Step(Dt);
+			camera.Snap(snap, null);
+			Host.Run(1.2f);
+			Near(Vector3.zero, lens.localPosition);
+			Near(Vector3.zero, lens.localEulerAngles);
 		}
 
 		class WrapObserver : IHardWrapObserver
@@ -342,7 +356,7 @@ namespace Game.Tests
 		[Fact]
 		public void J9_WorldWrapsCameraPlayerItemsObserversAndParticles()
 		{
-			Wrap far = null, deep = null, bob = null;
+			Wrap far = null, deep = null, bob = null, early = null;
 			ParticleSystem particles = null;
 			GameScene.Load(a =>
 			{
@@ -355,12 +369,19 @@ namespace Game.Tests
 				particles = Art.Child(a, "Particles", new Vector3(11f, 7f, 0f)).AddComponent<ParticleSystem>();
 				particles.startSpeed = 0f;
 				particles.startLifetime = 100f;
+
+				// An item that wakes before the WrapController: "Contents" moves after it.
+				Transform contents = a.parent, root = contents.parent;
+				early = Art.Child(root, "Early", new Vector3(40f, 7f, 0f)).AddComponent<Wrap>();
+				contents.parent = null;
+				contents.parent = root;
 			}, house: false);
 			Host.Run(1.5f);
 			WrapObserver observer = new WrapObserver();
 			GameScene.Wrap.Add(observer);
 			particles.Emit(1);
 			Assert.Equal(-8f, far.DisplayPosition.x, 3);
+			Assert.Equal(-8f, early.DisplayPosition.x, 3);
 
 			List<float> bobs = new List<float>();
 			Transform camera = GameScene.Camera.transform;
@@ -379,6 +400,10 @@ namespace Game.Tests
 			particles.GetParticles(live);
 			Assert.Equal(59f, live[0].position.x, 3);
 			Assert.True(bobs.Max() > 7.1f && bobs.Min() < 6.9f && bobs.Max() <= 7.25f);
+
+			// With every item gone the scan still yields.
+			foreach (Wrap item in GameScene.Controller.GetComponentsInChildren<Wrap>()) item.enabled = false;
+			Assert.True(Frames.Ends(() => Host.Run(0.1f)));
 		}
 	}
 }

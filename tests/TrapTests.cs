@@ -255,6 +255,20 @@ namespace Game.Tests
 			Until(() => power.IsPowerOn, 3f);
 			Assert.Same(trap.MeshSet.FindAnimator("Idle1"), trap.MeshSet.ActiveElement.Animator);
 			AssertPowered(true);
+
+			// Without a second idle the trap idles on its poster; a spotlight with no duration stands still.
+			Assert.True(Frames.Ends(() => GameScene.Load(actions =>
+			{
+				trap = TrapScenes.PowerOutage(actions, new Vector3(15f, 7f, 0f));
+				trap.transform.Find("Flow/Idle2").name = "Poster";
+				Art.Set(actions.GetComponentInChildren<CitySpotlightRotation>(), "m_Duration", 0f);
+			}, false)));
+			Host.Run(0.6f);
+			Tap(17.5f, 7f);
+			Until(() => trap.State == TrapState.Done);
+			Tap(17.5f, 7f);
+			Until(() => trap.State == TrapState.Idle);
+			Assert.Same(trap.MeshSet.FindAnimator("Poster"), trap.MeshSet.ActiveElement.Animator);
 		}
 
 		[Fact]
@@ -370,6 +384,17 @@ namespace Game.Tests
 			Until(() => single.State == HintState.Show);
 			Tap(14f, 7f);
 			Assert.Equal(HintState.Hide, single.State);
+
+			// A trap that snaps to its current element hints at that element.
+			TrapController replay = null;
+			GameScene.Load(actions => single = TrapScenes.Hint(replay = Trap<TrapController>(actions, 14f, 2, typeof(SnapToCurrentElementCondition),
+				typeof(ReleaseOnEveryElementCondition)), clip)[0], false);
+			Host.Run(0.2f);
+			replay.Flow.Advance();
+			Tap(13f, 7f);
+			Until(() => single.State == HintState.Show);
+			Host.Run(0.5f);
+			Assert.Equal(TrapScenes.Blocking(replay, 1).InPosition.x, single.transform.position.x, 2);
 		}
 	}
 }

@@ -64,6 +64,11 @@ namespace UnityEngine
 			}
 		}
 
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (m_Coroutines.Contains(routine)) routine.EngineStop();
+		}
+
 		public void StopAllCoroutines()
 		{
 			EngineStopAll();

@@ -44,9 +44,9 @@ namespace App.Game
 			// Cache
 			m_CameraController	= GetComponentInParent<GameController>().CameraController;
 			m_CameraTransform	= m_CameraController.GetComponent<Transform>();
-			m_Items				= new List<Wrap>();
+			m_Items				= m_Items ?? new List<Wrap>();
 			m_PlayerController	= GetComponentInParent<GameController>().PlayerController;
-			m_Observers			= new List<IHardWrapObserver>();
+			m_Observers			= m_Observers ?? new List<IHardWrapObserver>();
 			
 		}
 		
@@ -209,6 +209,11 @@ namespace App.Game
 					
 					i++;
 					
+				}
+				
+				if (m_Items.Count == 0)
+				{
+					yield return null;
 				}
 				
 			}

@@ -17,6 +17,7 @@ namespace App.Game.Cameras
         private Vector3 m_PositionTarget;
         private Vector3 m_PositionVelocity;
         private Transform m_SnapTransform;
+        private Coroutine m_SnapCoroutine;
         private CameraState m_State;
 
         public Camera Camera
@@ -98,8 +99,11 @@ namespace App.Game.Cameras
                 m_State = CameraState.Other;
                 m_OtherTransform = m_SnapTransform;
                 var easingMode = flag ? 1 : 0;
-                StopAllCoroutines();
-                StartCoroutine(SnapCoroutine(m_PositionCurrent, wrappedPosition, num2, easingMode, completionHandler));
+                if (m_SnapCoroutine != null)
+                {
+                    StopCoroutine(m_SnapCoroutine);
+                }
+                m_SnapCoroutine = StartCoroutine(SnapCoroutine(m_PositionCurrent, wrappedPosition, num2, easingMode, completionHandler));
             }
             LateUpdate();
         }

@@ -70,6 +70,10 @@ namespace App.Game.Environment {
 			float angleA = startAngle;
 			float angleB = maxRotation;
 
+			if (duration <= 0f) {
+				yield break;
+			}
+
 			while (true) {
 				elapsed = 0;
 				while (elapsed < duration) {

@@ -145,7 +145,7 @@ namespace App.Game.Environment {
 			Vector3 topStart = TopLid.localPosition;
 			Vector3 bottomStart = BottomLid.localPosition;
 			Vector3 topTarget = new Vector3(TopLid.localPosition.x, 0.1f, TopLid.localPosition.z);
-			Vector3 bottomTarget = new Vector3(TopLid.localPosition.x, -0.1f, TopLid.localPosition.z);
+			Vector3 bottomTarget = new Vector3(BottomLid.localPosition.x, -0.1f, BottomLid.localPosition.z);
 			float elapsed = 0;
 			float duration = blink ? 0.05f : 0.2f;
 

@@ -801,7 +801,7 @@ namespace App.Game.Players
                 }
                 else
                 {
-                    SetDirectionTarget((PlayerDirection)m_Blocking.EnterDirection);
+                    SetDirectionTarget(m_Blocking ? (PlayerDirection)m_Blocking.EnterDirection : PlayerDirection.Front);
                     SetRotationTarget(0f);
 
                     float directionDifference = (int)m_DirectionTarget - m_DirectionCurrent;

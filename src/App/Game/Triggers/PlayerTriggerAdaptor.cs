@@ -27,6 +27,14 @@ namespace App.Game.Triggers
 			}
 		}
 		
+		public void OnTriggerStay(Collider collider)
+		{
+			if (this.PlayerTrigger != null)
+			{
+				this.PlayerTrigger.OnAdaptorStay(this, collider);
+			}
+		}
+		
 		public void OnTriggerExit(Collider collider)
 		{
 			if (this.PlayerTrigger != null)

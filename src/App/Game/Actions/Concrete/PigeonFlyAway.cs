@@ -112,7 +112,7 @@ namespace App.Game.Actions.Concrete {
 		}
 
 		public void OnMeshAnimatorFrame(MeshAnimator animator) {
-			if (animator.Loop != -1 && animator.CurrentFrame == animator.LastFrame) {
+			if (animator.Loop != -1 && animator.Animation == m_TakeOff && animator.CurrentFrame == animator.LastFrame) {
 				StartCoroutine(FlyAwayCoroutine);
 			}
 		}

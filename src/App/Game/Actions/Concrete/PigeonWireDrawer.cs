@@ -81,6 +81,7 @@ namespace App.Game.Actions.Concrete
             if (this.StartAnchor == null || this.EndAnchor == null)
             {
                 Debug.Log("Rope needs to be Anchored by a Start Transform and End Transform to be created!");
+                this.enabled = false;
                 return;
             }
 
@@ -293,8 +294,8 @@ namespace App.Game.Actions.Concrete
         {
             var minX = float.PositiveInfinity;
             var minY = float.PositiveInfinity;
-            var maxX = 0f;
-            var maxY = 0f;
+            var maxX = float.NegativeInfinity;
+            var maxY = float.NegativeInfinity;
 
             for (int i = 0; i < this.LinePoints.Length; i++)
             {
@@ -316,7 +317,7 @@ namespace App.Game.Actions.Concrete
             maxX = maxX - minX + Thickness;
             maxY = maxY - minY + Thickness;
 
-            return new Bounds(new Vector3(minX + maxX * 0.5f, minY + maxY * 0.5f, 1f), new Vector3(maxX, maxY, 0.01f));
+            return new Bounds(new Vector3(minX + maxX * 0.5f, minY + maxY * 0.5f, 0f), new Vector3(maxX, maxY, 0.01f));
         }
 
         /// <summary>

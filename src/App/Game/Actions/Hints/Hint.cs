@@ -237,7 +237,7 @@ namespace App.Game.Actions.Hints {
 				} else if (HideForShape) {
 					Shape.Hide();
 				} else {
-					Shape.Element = Trap.Flow.Next;
+					Shape.Element = SnapsToCurrentElement ? Trap.Flow.Current : Trap.Flow.Next;
 					Shape.Show();
 				}
 

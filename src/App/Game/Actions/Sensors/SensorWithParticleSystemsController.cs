@@ -67,6 +67,9 @@ namespace App.Game.Actions.Sensors {
 		}
 
 		protected void PlaySFX() {
+			if (m_SFX.Length == 0) {
+				return;
+			}
 			int i = Random.Range(0, m_SFX.Length);
 			var clip = m_SFX[i];
 

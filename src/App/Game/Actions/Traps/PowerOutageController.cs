@@ -43,7 +43,7 @@ namespace App.Game.Actions.Traps {
 			if (element == null || element.Animator == null || !element.Animator.IsLoaded) {
 				element = (CurrentIdleElement == NextIdleElement.Idle1) ? MeshSet.Find("Idle2") : MeshSet.Find("Idle1");
 				CurrentIdleElement = (CurrentIdleElement == NextIdleElement.Idle2) ? NextIdleElement.Idle1 : NextIdleElement.Idle2;
-				IdleAnimator = element.Animator;
+				IdleAnimator = element != null ? element.Animator : null;
 			}
 
 			if (element == null || element.Animator == null || !element.Animator.IsLoaded) {
