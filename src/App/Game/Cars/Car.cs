@@ -246,10 +246,10 @@ namespace App.Game.Cars {
                 Honk();
                 
                 float waitTime = 0.5f;
-                float elasped = 0;
+                float elapsed = 0;
                 
                 while (true) {
-                    if (elasped > waitTime) {
+                    if (elapsed > waitTime) {
                         State = CarState.Reversing;
                     }
                     
@@ -257,7 +257,7 @@ namespace App.Game.Cars {
                         State = CarState.Accelerating;
                     }
                     
-                    elasped += Time.deltaTime;
+                    elapsed += Time.deltaTime;
                     
                     yield return null;
                 }
@@ -332,46 +332,46 @@ namespace App.Game.Cars {
         }
         
         protected void WatchForCollisions() {
-            ClosestHitAhead = FindClosetColliderAhead();
+            ClosestHitAhead = FindClosestColliderAhead();
         }
         
-        protected RaycastHit2D? FindClosetColliderAhead() {
+        protected RaycastHit2D? FindClosestColliderAhead() {
             float distance = 0.75f;
             float width = 0.1f;
             
-            Vector3 a;
-            Vector3 b;
+            Vector3 start;
+            Vector3 end;
             
-            float flip = Transform.position.x > SceneCamera.Transform.position.x ? -Game.WidthInMeters : Game.WidthInMeters;
+            float wrapOffset = Transform.position.x > SceneCamera.Transform.position.x ? -Game.WidthInMeters : Game.WidthInMeters;
             Vector3 oppositePosition = Transform.position;
             
-            a = Transform.position + Vector3.right * width;
-            b = new Vector3(a.x + distance, a.y, a.z);
-            oppositePosition = new Vector3(oppositePosition.x + flip + width, oppositePosition.y, oppositePosition.z);
-            Vector3 oppositeb = new Vector3(oppositePosition.x + distance, oppositePosition.y, oppositePosition.z);
+            start = Transform.position + Vector3.right * width;
+            end = new Vector3(start.x + distance, start.y, start.z);
+            oppositePosition = new Vector3(oppositePosition.x + wrapOffset + width, oppositePosition.y, oppositePosition.z);
+            Vector3 oppositeEnd = new Vector3(oppositePosition.x + distance, oppositePosition.y, oppositePosition.z);
             
-            RaycastHit2D[] hits = Physics2D.LinecastAll(a, b, ObstacleMask.Value);
-            RaycastHit2D[] hits2 = Physics2D.LinecastAll(oppositePosition, oppositeb, ObstacleMask.Value);
+            RaycastHit2D[] hits = Physics2D.LinecastAll(start, end, ObstacleMask.Value);
+            RaycastHit2D[] oppositeHits = Physics2D.LinecastAll(oppositePosition, oppositeEnd, ObstacleMask.Value);
             
-            Debug.DrawLine(a, b, Color.red);
-            Debug.DrawLine(oppositePosition, oppositeb, Color.green);
+            Debug.DrawLine(start, end, Color.red);
+            Debug.DrawLine(oppositePosition, oppositeEnd, Color.green);
             
-            RaycastHit2D closetHit = new RaycastHit2D();
-            closetHit.distance = float.PositiveInfinity;
+            RaycastHit2D closestHit = new RaycastHit2D();
+            closestHit.distance = float.PositiveInfinity;
             
-            foreach (RaycastHit2D h in hits) {
-                if (h.distance < closetHit.distance) {
-                    closetHit = h;
+            foreach (RaycastHit2D hit in hits) {
+                if (hit.distance < closestHit.distance) {
+                    closestHit = hit;
                 }
             }
             
-            foreach (RaycastHit2D hh in hits2) {
-                if (hh.distance < closetHit.distance) {
-                    closetHit = hh;
+            foreach (RaycastHit2D hit in oppositeHits) {
+                if (hit.distance < closestHit.distance) {
+                    closestHit = hit;
                 }
             }
             
-            return closetHit.collider == null ? (RaycastHit2D?) null : closetHit;
+            return closestHit.collider == null ? (RaycastHit2D?) null : closestHit;
         }
         
         protected void Honk() {

@@ -14,7 +14,7 @@ namespace App.Game.Subway
 		[System.NonSerialized] protected const float MaxSpeed = 5f;
 		[System.NonSerialized] protected Transform m_Transform;
 		[System.NonSerialized] protected SubwayState m_State;
-		[System.NonSerialized] protected int? m_SubwayStop;
+		[System.NonSerialized] protected int? m_SubwayStopMask;
 		[System.NonSerialized] protected SubwayStationController m_SubwayStationController;
 		[System.NonSerialized] protected AudioSource m_AudioSource;
 		[System.NonSerialized] protected Wrap m_Wrap;
@@ -87,12 +87,12 @@ namespace App.Game.Subway
 			}
 		} 
 		
-		protected int? SubwayStop
+		protected int? SubwayStopMask
 		{
 			get
 			{
-				m_SubwayStop = m_SubwayStop ?? 1 << LayerMask.NameToLayer("SubwayStop");
-				return m_SubwayStop;
+				m_SubwayStopMask = m_SubwayStopMask ?? 1 << LayerMask.NameToLayer("SubwayStop");
+				return m_SubwayStopMask;
 			}
 		}
 		
@@ -302,7 +302,7 @@ namespace App.Game.Subway
 		{
 			while (true)
 			{
-				ClosestHitAhead = FindClosetColliderAhead();
+				ClosestHitAhead = FindClosestColliderAhead();
 				if (ClosestHitAhead.collider != null)
 				{
 					if (ClosestHitAhead.distance != 0)
@@ -322,11 +322,11 @@ namespace App.Game.Subway
 			float start = Speed;
 			float target = 0f;
 			float epsilon = 0.1f;
-			float startDistance = FindClosetColliderAhead().distance;
+			float startDistance = FindClosestColliderAhead().distance;
 			
 			while (Speed > epsilon)
 			{
-				float currentDistance = FindClosetColliderAhead().distance;
+				float currentDistance = FindClosestColliderAhead().distance;
 				float lerp = 1 - (currentDistance / startDistance);
 				float lerpedSpeed = Mathf.Lerp(start, target, lerp);
 				Speed = lerpedSpeed;
@@ -347,20 +347,20 @@ namespace App.Game.Subway
 			State = SubwayState.StartingFromStop;
 		}
 		
-		protected RaycastHit2D FindClosetColliderAhead()
+		protected RaycastHit2D FindClosestColliderAhead()
 		{
 			float displacement = 2f;
 
-			float bufferX = (this.Wrap.DisplayPosition.x > SceneCamera.Transform.position.x ? -Game.WidthInMeters : Game.WidthInMeters);
+			float wrapOffsetX = (this.Wrap.DisplayPosition.x > SceneCamera.Transform.position.x ? -Game.WidthInMeters : Game.WidthInMeters);
 			
 			Vector3 position = this.Wrap.DisplayPosition;
 			Vector3 lhsEnd = new Vector3(position.x + displacement, position.y, position.z);
 
-			Vector3 rhsStart = new Vector3(position.x+bufferX, position.y, position.z);
+			Vector3 rhsStart = new Vector3(position.x+wrapOffsetX, position.y, position.z);
 			Vector3 rhsEnd = new Vector3(rhsStart.x+displacement, rhsStart.y, rhsStart.z);
 
-			RaycastHit2D[] lhsCollisions = Physics2D.LinecastAll(position, lhsEnd, SubwayStop.Value);
-			RaycastHit2D[] rhsCollisions = Physics2D.LinecastAll(rhsStart, rhsEnd, SubwayStop.Value);
+			RaycastHit2D[] lhsCollisions = Physics2D.LinecastAll(position, lhsEnd, SubwayStopMask.Value);
+			RaycastHit2D[] rhsCollisions = Physics2D.LinecastAll(rhsStart, rhsEnd, SubwayStopMask.Value);
 			Debug.DrawLine (position, lhsEnd, Color.red);
 			Debug.DrawLine (rhsStart, rhsEnd, Color.green);
 
