@@ -346,10 +346,10 @@ namespace App.Game
         {
             if (transform != null)
             {
-                foreach (T ruler in transform.GetComponentsInChildren<T>(
+                foreach (T behaviour in transform.GetComponentsInChildren<T>(
                     true) )
                 {
-                    ruler.enabled = false;
+                    behaviour.enabled = false;
                 }
             }
         }
@@ -357,13 +357,13 @@ namespace App.Game
         private void DisableBehaviour<T>(Transform transform)
             where T : Behaviour
         {
-            T ruler = transform ?
+            T behaviour = transform ?
                 transform.GetComponent<T>() :
                 default(T);
 
-            if (ruler)
+            if (behaviour)
             {
-                ruler.enabled = false;
+                behaviour.enabled = false;
             }
         }
 

@@ -302,13 +302,13 @@ namespace App.Game
 			
 			// Divide that change by the respective width/height in meters, and you get a -1, 0, or 1 value
 			
-			Vector2	wrapV;
+			Vector2	wrapCount;
 			
 			// With the camera at x 2, an item at 19 and a width of 20, delta is -17 and -17 / 20
 			// rounds to -1, so the item is drawn at -1. Mathf.Round takes halves to the even
 			// integer, so a ratio of -0.5 gives 0.
-			wrapV.x = Mathf.Round(delta.x / widthHeightInMeters.x);
-			wrapV.y = 0.0f;
+			wrapCount.x = Mathf.Round(delta.x / widthHeightInMeters.x);
+			wrapCount.y = 0.0f;
 					
 			// Multiple the widthHeightInMeters by this value and then add it to the respective axes
 			
@@ -316,8 +316,8 @@ namespace App.Game
 			
 			displayPosition = item.Position;
 			
-			displayPosition.x += wrapV.x * widthHeightInMeters.x;
-			displayPosition.y += wrapV.y * widthHeightInMeters.y;
+			displayPosition.x += wrapCount.x * widthHeightInMeters.x;
+			displayPosition.y += wrapCount.y * widthHeightInMeters.y;
 			
 			// Assign the new display position
 			

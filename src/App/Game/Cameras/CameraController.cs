@@ -39,16 +39,16 @@ namespace App.Game.Cameras
                     var positionCamera2 = (Vector2) m_Camera.WorldToScreenPoint(new Vector3(m_CameraTransform.position.x, m_CameraTransform.position.y, playerColliderBounds.center.z));
                     var positionPlayer2 = (Vector2) m_Camera.WorldToScreenPoint(playerColliderBounds.center);
                     var target2 = (Vector2) m_Camera.WorldToScreenPoint(m_PlayerController.PositionTarget);
-                    var v = 0.0f;
+                    var distance = 0.0f;
 
                     // calculate distance between center of player and camera
-                    v = Mathf.Max(v, (positionPlayer2 - positionCamera2).magnitude);
+                    distance = Mathf.Max(distance, (positionPlayer2 - positionCamera2).magnitude);
                     // calculate distance between destination of player and camera
-                    v = Mathf.Max(v, (target2 - positionCamera2).magnitude);
+                    distance = Mathf.Max(distance, (target2 - positionCamera2).magnitude);
 
                     var height = Screen.height * 0.5f;
                     var thresholdMax = Screen.height * 0.125f;
-                    return Mathf.Clamp((v - thresholdMax) / (height - thresholdMax), 0.0f, 1.0f);
+                    return Mathf.Clamp((distance - thresholdMax) / (height - thresholdMax), 0.0f, 1.0f);
                 }
                 return 1.0f;
             }
@@ -67,12 +67,12 @@ namespace App.Game.Cameras
 
         public void Snap(CameraBlocking blocking, Action completionHandler)
         {
-            var flag = blocking.GetComponentInParent<PortalController>() != null;
+            var isPortal = blocking.GetComponentInParent<PortalController>() != null;
             var wrappedPosition = CalculateWrappedPosition(blocking.InPosition);
-            var p = flag ? 2f : 3f;
+            var snapSpeed = isPortal ? 2f : 3f;
             var magnitude = (wrappedPosition - m_PositionCurrent).magnitude;
-            var num2 = Mathf.Min(magnitude / p, flag ? 2.5f : 1f);
-            if (Mathf.Approximately(num2, 0.0f))
+            var duration = Mathf.Min(magnitude / snapSpeed, isPortal ? 2.5f : 1f);
+            if (Mathf.Approximately(duration, 0.0f))
             {
                 m_State = CameraState.Idle;
                 m_PositionCurrent = wrappedPosition;
@@ -98,12 +98,12 @@ namespace App.Game.Cameras
 
                 m_State = CameraState.Other;
                 m_OtherTransform = m_SnapTransform;
-                var easingMode = flag ? 1 : 0;
+                var easingMode = isPortal ? 1 : 0;
                 if (m_SnapCoroutine != null)
                 {
                     StopCoroutine(m_SnapCoroutine);
                 }
-                m_SnapCoroutine = StartCoroutine(SnapCoroutine(m_PositionCurrent, wrappedPosition, num2, easingMode, completionHandler));
+                m_SnapCoroutine = StartCoroutine(SnapCoroutine(m_PositionCurrent, wrappedPosition, duration, easingMode, completionHandler));
             }
             LateUpdate();
         }
@@ -227,8 +227,8 @@ namespace App.Game.Cameras
                 m_PositionTarget.z = -7.5f;
                 var deadZoneMultiplier = DeadZoneMultiplier;
                 var smoothTime = 0.2f;
-                var p = m_PositionTarget - m_PositionCurrent;
-                var target = m_PositionCurrent + p * deadZoneMultiplier;
+                var offset = m_PositionTarget - m_PositionCurrent;
+                var target = m_PositionCurrent + offset * deadZoneMultiplier;
 
                 m_PositionCurrent = Vector3.SmoothDamp(m_PositionCurrent, target, ref m_PositionVelocity, smoothTime);
             }
@@ -245,21 +245,20 @@ namespace App.Game.Cameras
 
         public Vector3 CalculateWrappedPosition(int dx, int dy)
         {
-            var b = new Vector3(Game.WidthInMeters * dx, Game.HeightInMeters * dy, 0.0f);
-            var wrappedPositionCurrent = m_PositionCurrent + b;
-            return wrappedPositionCurrent;
+            var offset = new Vector3(Game.WidthInMeters * dx, Game.HeightInMeters * dy, 0.0f);
+            return m_PositionCurrent + offset;
         }
 
         private Vector3 CalculateWrappedPosition(Vector3 position)
         {
-            var a = position - m_PositionCurrent;
-            if (Mathf.Abs(a.x) > Game.WidthInMeters * 0.5f)
+            var offset = position - m_PositionCurrent;
+            if (Mathf.Abs(offset.x) > Game.WidthInMeters * 0.5f)
             {
-                position.x -= Mathf.Abs(Game.WidthInMeters) * ((a.x < 0) ? -1 : 1);
+                position.x -= Mathf.Abs(Game.WidthInMeters) * ((offset.x < 0) ? -1 : 1);
             }
-            if (Mathf.Abs(a.y) > Game.HeightInMeters * 0.5f)
+            if (Mathf.Abs(offset.y) > Game.HeightInMeters * 0.5f)
             {
-                position.y -= Mathf.Abs(Game.HeightInMeters) * ((a.y < 0) ? -1 : 1);
+                position.y -= Mathf.Abs(Game.HeightInMeters) * ((offset.y < 0) ? -1 : 1);
             }
             return position;
         }
@@ -292,7 +291,7 @@ namespace App.Game.Cameras
             {
                 float t = Mathf.Clamp(elapsed / duration, 0.0f, 1.0f); 
                 sign *= -1;
-                float degrees = SagoEasing.Cubic.EaseOut(rotation, 0f, t) * (float)sign;
+                float degrees = SagoEasing.Cubic.EaseOut(rotation, 0f, t) * sign;
                 transform.localEulerAngles = Vector3.forward * degrees;
                 
                 float radians = UnityEngine.Random.Range(0, 360f) * Mathf.Deg2Rad;

@@ -54,25 +54,25 @@ namespace App.Game.Cameras
         public void Awake()
         {
             // find animation
-            var source = GetComponent<Animation>();
-            if (source == null)
+            var animation = GetComponent<Animation>();
+            if (animation == null)
             {
                 return;
             }
 
             // find clip
-            var clip = source.clip;
+            var clip = animation.clip;
             if (clip == null || clip.length == 0)
             {
                 return;
             }
 
             // set sample position of clip to beginning
-            var state = source[clip.name];
+            var state = animation[clip.name];
             state.enabled = true;
             state.weight = 1.0f;
             state.normalizedTime = 0.0f;
-            source.Sample();
+            animation.Sample();
         }
 
         public void Update()

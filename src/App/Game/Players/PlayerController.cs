@@ -54,7 +54,7 @@ namespace App.Game.Players
         // Player on the next Turn --> Idle transition
         private PlayerDirection m_DirectionTurnToIdle;
 
-        private bool m_DragFlag;
+        private bool m_IsDragging;
         private float m_DragRadius;
         private float m_FrameRateFactor;
 
@@ -147,7 +147,7 @@ namespace App.Game.Players
 
         public bool IsDragging
         {
-            get { return m_DragFlag; }
+            get { return m_IsDragging; }
         }
 
         public bool IsInSubway { get; set; }
@@ -360,18 +360,18 @@ namespace App.Game.Players
             Vector3 touchWorld = ScreenToWorldPoint(touch.Position);
             if ((m_PositionCurrent - touchWorld).magnitude < m_DragRadius)
             {
-                m_DragFlag = true;
-                m_TouchOffset = (Vector3)(Vector2)(touchWorld - m_Transform.position);
+                m_IsDragging = true;
+                m_TouchOffset = (Vector2)(touchWorld - m_Transform.position);
             }
             else
             {
-                m_DragFlag = false;
+                m_IsDragging = false;
                 m_TouchOffset = Vector3.zero;
             }
             m_Touch = touch;
 
             m_TouchMovedPosition = touchWorld;
-            Move(touchWorld - (Vector3)m_TouchOffset);
+            Move(touchWorld - m_TouchOffset);
             UpdateAnimator();
 
             return true;
@@ -389,14 +389,14 @@ namespace App.Game.Players
             Vector3 touchWorld = ScreenToWorldPoint(touch.Position);
             if ((m_PositionCurrent - touchWorld).magnitude < m_DragRadius)
             {
-                m_DragFlag = true;
+                m_IsDragging = true;
             }
 
             if ((m_TouchMovedPosition - touchWorld).magnitude > m_TouchMovedRadius ||
                 m_DirectionTarget != PlayerDirection.Front)
             {
                 m_TouchMovedPosition = touchWorld;
-                Move(touchWorld - (Vector3)m_TouchOffset);
+                Move(touchWorld - m_TouchOffset);
             }
         }
 
@@ -406,7 +406,7 @@ namespace App.Game.Players
 
             if (m_Touch == touch)
             {
-                m_DragFlag = false;
+                m_IsDragging = false;
                 m_Touch = null;
                 m_TouchMovedPosition = Vector3.zero;
                 m_TouchOffset = Vector3.zero;
@@ -608,7 +608,7 @@ namespace App.Game.Players
             }
             else if (m_AnimatorCurrent == m_AnimatorTurnToIdle)
             {
-                m_DirectionCurrent = (float)((int)m_DirectionTurnToIdle * (1f - m_AnimatorCurrent.CurrentIndex / m_AnimatorCurrent.LastIndex));
+                m_DirectionCurrent = (int)m_DirectionTurnToIdle * (1f - m_AnimatorCurrent.CurrentIndex / m_AnimatorCurrent.LastIndex);
             }
             else if (IsTurnAnimator(m_AnimatorCurrent))
             {
@@ -679,7 +679,7 @@ namespace App.Game.Players
                     m_PositionCurrent = Vector3.SmoothDamp(m_PositionCurrent,
                         m_PositionTarget,
                         ref m_PositionVelocity,
-                        (m_DragFlag ? 0.1f : 0.2f),
+                        (m_IsDragging ? 0.1f : 0.2f),
                         (IsFacingTargetDirection()
                             ? m_SpeedMax
                             : 0f)
@@ -903,7 +903,7 @@ namespace App.Game.Players
         private void UpdateScale()
         {
             if (!IsCarrotCopter) {
-				m_ScaleTarget = m_DragFlag ? 1.25f : 1f;
+				m_ScaleTarget = m_IsDragging ? 1.25f : 1f;
 				m_ScaleCurrent = Mathf.Lerp (m_ScaleCurrent, m_ScaleTarget, 0.25f * m_FrameRateFactor * m_FrameRateFactor);
 			}
         }
@@ -942,7 +942,7 @@ namespace App.Game.Players
         {
             m_State = PlayerState.Snapping;
             m_Blocking = null;
-            m_DragFlag = false;
+            m_IsDragging = false;
             m_CompletionHandler = completionHandler;
 
             SetPositionTarget(position);
@@ -955,7 +955,7 @@ namespace App.Game.Players
         {
             m_State = PlayerState.Snapping;
             m_Blocking = blocking;
-            m_DragFlag = false;
+            m_IsDragging = false;
             m_CompletionHandler = completionHandler;
 
             SetPositionTarget(blocking.InPosition);
@@ -1080,10 +1080,10 @@ namespace App.Game.Players
             float max = Game.HeightInMeters - (bounds.max.y - transform.position.y);
             float min = 0f + (transform.position.y - bounds.min.y);
 
-            Vector3 v = position;
-            v.y = Mathf.Clamp(v.y, min, max);
-            v.z = m_PositionDefault.z;
-            return v;
+            Vector3 clampedPosition = position;
+            clampedPosition.y = Mathf.Clamp(clampedPosition.y, min, max);
+            clampedPosition.z = m_PositionDefault.z;
+            return clampedPosition;
         }
 
         private MeshAnimator GetTimeoutAnimator()
@@ -1153,30 +1153,26 @@ namespace App.Game.Players
         {
             if (IsTurnAnimator(animator))
             {
-                int iBeginX = 9;
-                int iBeginY = 16;
-
                 float unitDirection = Mathf.Clamp((m_DirectionCurrent + 1) / 2, 0, 1);
-                int beginX = Mathf.FloorToInt(unitDirection * (iBeginX - 1));
-                int beginY = beginX;
+                int angleIndex = Mathf.FloorToInt(unitDirection * (PlayerTurn.NumberOfAngles - 1));
 
-                int index = (beginY * iBeginY);
+                int firstFrameOfAngle = angleIndex * PlayerTurn.NumberOfFramesPerAngle;
 
-                float animationSpeed = 1f / 15f;
+                float frameDuration = 1f / 15f;
 
-                if (m_TurnAccumulatedTime > animationSpeed)
+                if (m_TurnAccumulatedTime > frameDuration)
                 {
                     m_TurnFrame++;
 
-                    m_TurnFrame %= iBeginY;
-                    m_TurnAccumulatedTime %= animationSpeed;
+                    m_TurnFrame %= PlayerTurn.NumberOfFramesPerAngle;
+                    m_TurnAccumulatedTime %= frameDuration;
                 }
                 else
                 {
                     m_TurnAccumulatedTime += Time.deltaTime;
                 }
 
-                return index + m_TurnFrame;
+                return firstFrameOfAngle + m_TurnFrame;
             }
 
             return -1;
@@ -1233,9 +1229,9 @@ namespace App.Game.Players
 
         private Vector3 ScreenToWorldPoint(Vector2 screenPosition)
         {
-            Vector3 v = (Vector3)screenPosition;
-            v.z = m_Transform.position.z - m_CameraTransform.position.z;
-            return m_Camera.ScreenToWorldPoint(v);
+            Vector3 screenPoint = screenPosition;
+            screenPoint.z = m_Transform.position.z - m_CameraTransform.position.z;
+            return m_Camera.ScreenToWorldPoint(screenPoint);
         }
     }
 }
