@@ -7,44 +7,44 @@ namespace App.Game.Actions
 	{
 		private System.Action CompletionHandler { get; set; }
 		
-		private bool CameraFlag
+		private bool IsCameraComplete
 		{
 			set
 			{
-				Check(value, _playerFlag);
+				Check(value, _isPlayerComplete);
 			}
 			get
 			{
-				return _cameraFlag;
+				return _isCameraComplete;
 			}
 		}
-		private bool PlayerFlag
+		private bool IsPlayerComplete
 		{
 			set
 			{
-				Check(_cameraFlag, value);
+				Check(_isCameraComplete, value);
 			}
 			get
 			{
-				return _playerFlag;
+				return _isPlayerComplete;
 			}
 		}
 		
-		private bool _cameraFlag;
-		private bool _playerFlag;
+		private bool _isCameraComplete;
+		private bool _isPlayerComplete;
 		
-		private void Check(bool cameraFlag, bool playerFlag)
+		private void Check(bool isCameraComplete, bool isPlayerComplete)
 		{
-			if (_cameraFlag == cameraFlag &&
-			    _playerFlag == playerFlag) {
+			if (_isCameraComplete == isCameraComplete &&
+			    _isPlayerComplete == isPlayerComplete) {
 				return;
 			}
 			
-			_cameraFlag      = cameraFlag;
-			_playerFlag      = playerFlag;
+			_isCameraComplete      = isCameraComplete;
+			_isPlayerComplete      = isPlayerComplete;
 			
-			if (_cameraFlag &&
-			    _playerFlag &&
+			if (_isCameraComplete &&
+			    _isPlayerComplete &&
 			    CompletionHandler != null) {
 				CompletionHandler();
 				CompletionHandler = null;
@@ -53,18 +53,18 @@ namespace App.Game.Actions
 		
 		public void CameraComplete()
 		{
-			CameraFlag = true;
+			IsCameraComplete = true;
 		}
 		
 		public void PlayerComplete()
 		{
-			PlayerFlag = true;
+			IsPlayerComplete = true;
 		}
 		
 		public void Reset(System.Action completionHandler)
 		{
-			_cameraFlag			= false;
-			_playerFlag			= false;
+			_isCameraComplete			= false;
+			_isPlayerComplete			= false;
 			CompletionHandler	= completionHandler;
 		}
 	}

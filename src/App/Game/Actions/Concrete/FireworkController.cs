@@ -478,9 +478,9 @@ namespace App.Game.Actions.Concrete
 				TwinkleScale = Mathf.Lerp(minScale, maxScale, (Mathf.Sin(Time.realtimeSinceStartup * scaleSpeed) + 1f) * 0.5f);
 				ApplyScale();
 				
-				float value = Mathf.Lerp(1f, 0f, (Mathf.Sin(Time.realtimeSinceStartup * scaleSpeed) + 1f) * 0.5f);
+				float shininess = Mathf.Lerp(1f, 0f, (Mathf.Sin(Time.realtimeSinceStartup * scaleSpeed) + 1f) * 0.5f);
 				
-				MeshPropertyBlock.AddFloat("_Shininess", value);
+				MeshPropertyBlock.AddFloat("_Shininess", shininess);
 				GlowRenderer.SetPropertyBlock(MeshPropertyBlock);
 				
 				Vector3 eulerAngles = MeshTransform.localEulerAngles;

@@ -64,8 +64,7 @@ namespace App.Game.Actions.Concrete {
 				AudioSet.Play("Poop");
 				Transform.parent = ParentPigeon.parent;
 				int i = UnityEngine.Random.Range(0, m_FallingPoops.Length);
-				var mesh = (Mesh)m_FallingPoops[i].Meshes[0];
-				MeshFilter.mesh = mesh;
+				MeshFilter.mesh = m_FallingPoops[i].Meshes[0];
 				MeshRenderer.enabled = true;
 				StartCoroutine("Fall");
 				Wrap.enabled = true;
@@ -93,8 +92,7 @@ namespace App.Game.Actions.Concrete {
 		}
 		protected void Splat() {
 			int i = UnityEngine.Random.Range(0, m_GroundedPoops.Length);
-			var mesh = (Mesh)m_GroundedPoops[i].Meshes[0];
-			MeshFilter.mesh = mesh;
+			MeshFilter.mesh = m_GroundedPoops[i].Meshes[0];
 		}
 		protected IEnumerator CheckIfOkayToReset() {
 			while (true) {

@@ -158,8 +158,8 @@ namespace App.Game.Actions.Concrete
             this.Pins[this.LinePoints.Length - 1] = this.EndAnchor;
 
             // each segment is 4 points, each 'end' is the number of points on each end around the circle fidelity
-            int countR = (this.LinePoints.Length - 1) * 4 + this.LinePoints.Length * (this.CircleFidelity + 1);
-            this.LineVerts = new Vector3[countR];
+            int vertexCount = (this.LinePoints.Length - 1) * 4 + this.LinePoints.Length * (this.CircleFidelity + 1);
+            this.LineVerts = new Vector3[vertexCount];
 
             this.Mesh = this.CreateLineMesh(this.LinePoints.Length);
             this.GetComponent<MeshFilter>().sharedMesh = this.Mesh;
@@ -211,7 +211,7 @@ namespace App.Game.Actions.Concrete
                 for (int j = 0; j < this.CircleFidelity; j++)
                 {
                     var pos2D = Vector2.zero;
-                    var angleRad = (((float)j / (float)this.CircleFidelity) * 360f) * Mathf.Deg2Rad;
+                    var angleRad = (((float)j / this.CircleFidelity) * 360f) * Mathf.Deg2Rad;
 
                     pos2D.x = Mathf.Sin(angleRad);
                     pos2D.y = Mathf.Cos(angleRad);
@@ -276,7 +276,7 @@ namespace App.Game.Actions.Concrete
                 for (int j = 0; j < this.CircleFidelity; j++)
                 {
                     var pos2D = Vector2.zero;
-                    var angleRad = (((float)j / (float)this.CircleFidelity) * 360f) * Mathf.Deg2Rad;
+                    var angleRad = (((float)j / this.CircleFidelity) * 360f) * Mathf.Deg2Rad;
 
                     pos2D.x = Mathf.Sin(angleRad);
                     pos2D.y = Mathf.Cos(angleRad);
@@ -335,8 +335,8 @@ namespace App.Game.Actions.Concrete
 
             for (int i = 0; i < len - 1; i++)
             {
-                var A = CurrentPositions[i];
-                var B = CurrentPositions[i + 1];
+                var positionA = CurrentPositions[i];
+                var positionB = CurrentPositions[i + 1];
 
                 bool pinnedA = false;
                 bool pinnedB = false;
@@ -354,15 +354,15 @@ namespace App.Game.Actions.Concrete
 
                 if (pinnedA && pinnedB) continue;
 
-                var dist = Vector2.Distance(A, B);
+                var dist = Vector2.Distance(positionA, positionB);
                 var stiff = 0.5f * Stiffness;
                 var err = (Slack - dist) / dist;
-                var change = (A - B);
+                var change = (positionA - positionB);
 
                 if (!pinnedA)
-                    CurrentPositions[i] += (Vector2)new Vector3(change.x * stiff * err, change.y * stiff * err, 0.0f);
+                    CurrentPositions[i] += new Vector2(change.x * stiff * err, change.y * stiff * err);
                 if (!pinnedB)
-                    CurrentPositions[i + 1] -= (Vector2)new Vector3(change.x * stiff * err, change.y * stiff * err, 0.0f);
+                    CurrentPositions[i + 1] -= new Vector2(change.x * stiff * err, change.y * stiff * err);
             }
 
             for (int i = 0; i < len; i++)

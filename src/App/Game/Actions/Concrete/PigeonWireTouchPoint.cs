@@ -75,12 +75,12 @@ namespace App.Game.Actions.Concrete
         {
             this.IsBeingTouched = true;
 
-            var touchWorldSpace = (Vector3)touch.Position;
+            var touchScreenPosition = touch.Position;
             var absoluteDistanceFromCam = Mathf.Abs(CameraTransform.position.z);
-            var touchPointSpace = this.Camera.ScreenToWorldPoint(
-                    new Vector3(touchWorldSpace.x, touchWorldSpace.y, absoluteDistanceFromCam)
+            var touchWorldPosition = this.Camera.ScreenToWorldPoint(
+                    new Vector3(touchScreenPosition.x, touchScreenPosition.y, absoluteDistanceFromCam)
                 );
-            this.Offset = touchPointSpace - this.Transform.position;
+            this.Offset = touchWorldPosition - this.Transform.position;
 
             return true;
         }
@@ -95,12 +95,12 @@ namespace App.Game.Actions.Concrete
             }
             else
             {
-                var touchWorldSpace = (Vector3)touch.Position;
+                var touchScreenPosition = touch.Position;
                 var absoluteDistanceFromCam = Mathf.Abs(CameraTransform.position.z);
-                var touchPointSpace = this.Camera.ScreenToWorldPoint(
-                        new Vector3(touchWorldSpace.x, touchWorldSpace.y, absoluteDistanceFromCam)
+                var touchWorldPosition = this.Camera.ScreenToWorldPoint(
+                        new Vector3(touchScreenPosition.x, touchScreenPosition.y, absoluteDistanceFromCam)
                     );
-                this.Transform.position = touchPointSpace - this.Offset.Value;
+                this.Transform.position = touchWorldPosition - this.Offset.Value;
             }
         }
         public void OnTouchEnded(TouchTrigger trigger, Touch touch)

@@ -43,9 +43,9 @@ namespace App.Game.Actions.Traps
 
     protected virtual T[] FindConditions<T>() where T : Condition
     {
-      List<T> ret = new List<T>(GetComponentsInChildren<T>());
-      ret.Sort((T condition, T other) => condition.Priority.CompareTo(other.Priority) * -1);
-      return ret.ToArray();
+      List<T> conditions = new List<T>(GetComponentsInChildren<T>());
+      conditions.Sort((T condition, T other) => condition.Priority.CompareTo(other.Priority) * -1);
+      return conditions.ToArray();
     }
 
     protected virtual bool ShouldApplySnapConditions

@@ -57,7 +57,7 @@ namespace App.Game.Actions.Concrete.StarTwinkle {
 		private void UpdateAlphaAndScale() {
 			if (m_TwinkleCounter < m_TwinkleLength) {
 				m_TwinkleCounter++;
-				float t = (float)m_TwinkleCounter / (float)(m_TwinkleLength);
+				float t = (float)m_TwinkleCounter / m_TwinkleLength;
 				t = SagoEasing.Sine.EaseInOut(0.0f, 1.0f, t);
 				Color color = Color.Lerp(m_StartColor, m_EndColor, t);
 				m_Material.color = color;

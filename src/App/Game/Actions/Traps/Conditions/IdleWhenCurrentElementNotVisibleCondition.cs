@@ -20,8 +20,8 @@ namespace App.Game.Actions.Traps.Conditions {
 				Camera camera = trap.CameraController.Camera;
 				MeshAnimator[] animators = trap.Flow.GetComponentsInChildren<MeshAnimator>(false);
 
-				foreach (var m in animators) {
-					if (Game.ScreenTest(camera, m)) {
+				foreach (var animator in animators) {
+					if (Game.ScreenTest(camera, animator)) {
 						return false;
 					}
 				}

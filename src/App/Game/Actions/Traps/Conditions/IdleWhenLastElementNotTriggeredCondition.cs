@@ -9,8 +9,7 @@ namespace App.Game.Actions.Traps.Conditions {
 
 		public bool IsWaitingUntilDoneStopped {
 			get {
-				bool b = true;
-				return m_WaitUntilDoneStopped && m_ShouldAdvanceFlow == b;
+				return m_WaitUntilDoneStopped && m_ShouldAdvanceFlow;
 			}
 		}
 

@@ -33,8 +33,8 @@ namespace App.Game.Actions.Traps.Conditions {
 					Camera camera = trap.CameraController.Camera;
 					MeshAnimator[] animators = trap.Flow.GetComponentsInChildren<MeshAnimator>(false);
 
-					foreach (var m in animators) {
-						if (Game.ScreenTest(camera, m)) {
+					foreach (var animator in animators) {
+						if (Game.ScreenTest(camera, animator)) {
 							return false;
 						}
 					}
@@ -80,8 +80,7 @@ namespace App.Game.Actions.Traps.Conditions {
 		}
 
 		public bool IsWaitingUntilDoneStopped() {
-			bool b = true;
-			return m_WaitUntilDoneStopped && m_ShouldAdvanceFlow == b;
+			return m_WaitUntilDoneStopped && m_ShouldAdvanceFlow;
 		}
 
 		private bool CheckDoneHasStopped(App.Game.Flows.FlowElement element) {

@@ -156,8 +156,7 @@ namespace App.Game.Actions.Traps.Conditions
 		{
 			get
 			{
-				bool trueProperty = true;
-				return m_WaitUntilDoneStopped && m_ShouldAdvanceFlow == trueProperty;
+				return m_WaitUntilDoneStopped && m_ShouldAdvanceFlow;
 			}
 		}
 
