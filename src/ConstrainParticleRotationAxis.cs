@@ -29,7 +29,7 @@ public class ConstrainParticleRotationAxis : MonoBehaviour
 	/// </summary>
 	protected	ParticleSystem.Particle[]		Particles { get { m_Particles = m_Particles ?? new ParticleSystem.Particle[ParticleSystem.maxParticles]; return m_Particles; } }
 	
-	protected Vector3 ContraintAxis {
+	protected Vector3 ConstraintAxis {
 		get {
 			// The vector is worked out on first use and then cached, so changing m_Axis later has
 			// no effect.
@@ -70,7 +70,7 @@ public class ConstrainParticleRotationAxis : MonoBehaviour
 		
 		for (int j=0; j<actualCount; j++)
 		{
-			Particles[j].axisOfRotation = ContraintAxis;
+			Particles[j].axisOfRotation = ConstraintAxis;
 		}
 		
 		// Passing actualCount writes back only the live particles read above.

@@ -14,7 +14,7 @@ public class GameSceneController : BaseSceneController
 	/// <summary>
 	/// Uses Unity's object truth test, so a destroyed button is looked up again.
 	/// </summary>
-	public HomeButton HomeButton { get { m_HomeButton = m_HomeButton ? m_HomeButton : GetComponentInChildren<HomeButton>() as HomeButton; return m_HomeButton; } }
+	public HomeButton HomeButton { get { m_HomeButton = m_HomeButton ? m_HomeButton : GetComponentInChildren<HomeButton>(); return m_HomeButton; } }
 
 	protected override void Start()
 	{

@@ -55,9 +55,9 @@ public class SubwayStationController : MonoBehaviour
 		}
 
 		int raccoonIndex = CurrentStop == 0 ? Raccoons.Length-1 : CurrentStop.Value-1;
-		foreach(SensorController c in Raccoons)
+		foreach(SensorController raccoon in Raccoons)
 		{
-			c.enabled = true;
+			raccoon.enabled = true;
 		}
 		Raccoons[raccoonIndex].enabled = false;
 	}

@@ -54,12 +54,12 @@ namespace IxneTro
 			if (m_Assets.ContainsKey(path)) {
 				return;
 			}
-			int queued;
-			if (!m_Priorities.TryGetValue(path, out queued)) {
+			int queuedPriority;
+			if (!m_Priorities.TryGetValue(path, out queuedPriority)) {
 				m_Queue.Add(path);
 				m_Priorities[path] = priority;
 			}
-			else if (Compare(priority, queued) < 0) {
+			else if (Compare(priority, queuedPriority) < 0) {
 				m_Priorities[path] = priority;
 			}
 			Run();

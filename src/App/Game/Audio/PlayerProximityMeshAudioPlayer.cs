@@ -131,10 +131,10 @@ namespace App.Game.Audio
     {
       get
       {
-        Transform source = GameController.PlayerController.Transform;
+        Transform player = GameController.PlayerController.Transform;
         Transform destination = this.Transform;
-        float magnitude = Vector2.Distance(destination.position, source.position);
-        return Mathf.Clamp((magnitude - m_InsideRadius) / (m_OutsideRadius - m_InsideRadius), 0f, 1f);
+        float distance = Vector2.Distance(destination.position, player.position);
+        return Mathf.Clamp((distance - m_InsideRadius) / (m_OutsideRadius - m_InsideRadius), 0f, 1f);
       }
     }
 

@@ -102,14 +102,13 @@ namespace App.Game.Audio
 
         protected IEnumerator TransitionToUnderground()
         {
-            float transitionDuration = 0.5f;
+            float duration = 0.5f;
             
             // Get the cutoff frequency currently
             float current = AudioLowPassFilter.cutoffFrequency;
             
             // 1000 is the target frequency underground
             float target = 1000f;
-            float duration = transitionDuration;
             float elapsed = 0;
             
             // Lets animate the cutoff frequency from the current value to 1000 hz
@@ -128,14 +127,13 @@ namespace App.Game.Audio
 
         protected IEnumerator TransitionFromUnderground()
         {
-            float transitionDuration = 0.5f;
+            float duration = 0.5f;
             
             // Get the cutoff frequency currently
             float current = AudioLowPassFilter.cutoffFrequency;
             
             // 5000 is the target frequency above ground
             float target = 5000f;
-            float duration = transitionDuration;
             float elapsed = 0;
 
             // Lets animate the cutoff frequency from the current value to 5000 hz

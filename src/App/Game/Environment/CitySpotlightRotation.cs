@@ -63,12 +63,12 @@ namespace App.Game.Environment {
 		
 		protected IEnumerator Rotate() {
 			float startAngle = Transform.localRotation.eulerAngles.z;
-			float maxRotation = startAngle + ((m_StartDirection == SpotlightStartDirection.Left) ? -m_MaxRotation : m_MaxRotation);
+			float endAngle = startAngle + ((m_StartDirection == SpotlightStartDirection.Left) ? -m_MaxRotation : m_MaxRotation);
 			float duration = m_Duration * 0.5f;
 			float elapsed = 0;
 
 			float angleA = startAngle;
-			float angleB = maxRotation;
+			float angleB = endAngle;
 
 			if (duration <= 0f) {
 				yield break;
@@ -84,8 +84,8 @@ namespace App.Game.Environment {
 				}
 
 				elapsed = 0;
-				angleA = (angleA == startAngle) ? maxRotation : startAngle;
-				angleB = (angleB == maxRotation) ? startAngle : maxRotation;
+				angleA = (angleA == startAngle) ? endAngle : startAngle;
+				angleB = (angleB == endAngle) ? startAngle : endAngle;
 			}
 		}
 	}

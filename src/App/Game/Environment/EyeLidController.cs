@@ -123,11 +123,11 @@ namespace App.Game.Environment {
 
 			while (elapsed < duration) {
 				float t = elapsed / (duration);
-				Vector3 p1 = Vector3.Lerp(topStart, topTarget, t);
-				Vector3 p2 = Vector3.Lerp(bottomStart, bottomTarget, t);
+				Vector3 topPosition = Vector3.Lerp(topStart, topTarget, t);
+				Vector3 bottomPosition = Vector3.Lerp(bottomStart, bottomTarget, t);
 				
-				TopLid.localPosition = p1;
-				BottomLid.localPosition = p2;
+				TopLid.localPosition = topPosition;
+				BottomLid.localPosition = bottomPosition;
 				
 				elapsed += Time.deltaTime;
 				yield return null;
@@ -151,11 +151,11 @@ namespace App.Game.Environment {
 
 			while (elapsed < duration) {
 				float t = elapsed / (duration);
-				Vector3 p1 = Vector3.Lerp(topStart, topTarget, t);
-				Vector3 p2 = Vector3.Lerp(bottomStart, bottomTarget, t);
+				Vector3 topPosition = Vector3.Lerp(topStart, topTarget, t);
+				Vector3 bottomPosition = Vector3.Lerp(bottomStart, bottomTarget, t);
 				
-				TopLid.localPosition = p1;
-				BottomLid.localPosition = p2;
+				TopLid.localPosition = topPosition;
+				BottomLid.localPosition = bottomPosition;
 				
 				elapsed += Time.deltaTime;
 				yield return null;

@@ -25,11 +25,11 @@ namespace App.Game.Environment {
         protected MeshFilter m_MeshFilter;
         
         public void PowerOn() {
-            MeshFilter.mesh = (Mesh)m_OnState.Meshes[0];
+            MeshFilter.mesh = m_OnState.Meshes[0];
         }
         
         public void PowerOff() {
-            MeshFilter.mesh = (Mesh)m_OffState.Meshes[0];
+            MeshFilter.mesh = m_OffState.Meshes[0];
         }
     }
 }

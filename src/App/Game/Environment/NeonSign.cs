@@ -18,12 +18,12 @@ namespace App.Game.Environment {
         
         public void PowerOn() {
             StartCoroutine("Flicker");
-            MeshFilter.mesh = (Mesh)m_OnState.Meshes[0];            
+            MeshFilter.mesh = m_OnState.Meshes[0];            
         }
         
         public void PowerOff() {
             StopCoroutine("Flicker");
-            MeshFilter.mesh = (Mesh)m_OffState.Meshes[0];
+            MeshFilter.mesh = m_OffState.Meshes[0];
         }
 
         protected void Awake() {
@@ -42,12 +42,12 @@ namespace App.Game.Environment {
                 int numberOfFlickers = Random.Range(1, 3);
                 int count = 0;
                 while (count < numberOfFlickers) {
-                    MeshFilter.mesh = (Mesh)m_OffState.Meshes[0];
+                    MeshFilter.mesh = m_OffState.Meshes[0];
                     
                     randomDelay = Random.Range(0.01f, 0.2f);
                     yield return new WaitForSeconds(randomDelay);
                     
-                    MeshFilter.mesh = (Mesh)m_OnState.Meshes[0];
+                    MeshFilter.mesh = m_OnState.Meshes[0];
                     
                     randomDelay = Random.Range(0.01f, 0.2f);
                     yield return new WaitForSeconds(randomDelay);

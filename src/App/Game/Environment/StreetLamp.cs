@@ -42,11 +42,11 @@ namespace App.Game.Environment {
     // Public
     public void PowerOn() {
       GlowMeshRenderer.MeshRenderer.enabled = true;
-      MeshFilter.mesh = (Mesh)m_OnState.Meshes[0];
+      MeshFilter.mesh = m_OnState.Meshes[0];
     }
     public void PowerOff() {
       GlowMeshRenderer.MeshRenderer.enabled = false;
-      MeshFilter.mesh = (Mesh)m_OffState.Meshes[0];
+      MeshFilter.mesh = m_OffState.Meshes[0];
     }
     
   }

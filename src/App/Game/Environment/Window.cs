@@ -52,11 +52,11 @@ namespace App.Game.Environment {
     }
     public void TurnOn() {
       State = WindowState.On;
-      MeshFilter.mesh = (Mesh)m_OnState.Meshes[0];
+      MeshFilter.mesh = m_OnState.Meshes[0];
     }
     public void TurnOff() {
       State = WindowState.Off;
-      MeshFilter.mesh = (Mesh)m_OffState.Meshes[0];
+      MeshFilter.mesh = m_OffState.Meshes[0];
     }
     
     // Internal

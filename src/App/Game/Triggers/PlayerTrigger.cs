@@ -6,12 +6,12 @@ namespace App.Game.Triggers
 	public class PlayerTrigger : MonoBehaviour
 	{
 		public IPlayerTriggerDelegate Delegate { get; set; }
-		public bool IsColliding { get { return IsCollidingCount > 0; } }
-		public int IsCollidingCount { get; protected set; }	
+		public bool IsColliding { get { return CollidingCount > 0; } }
+		public int CollidingCount { get; protected set; }	
 		
 		public void Awake()
 		{
-			IsCollidingCount = 0;
+			CollidingCount = 0;
 		}
 
 		public void Start()
@@ -33,7 +33,7 @@ namespace App.Game.Triggers
 			{
 				bool wasColliding = IsColliding;
 				
-				IsCollidingCount ++;
+				CollidingCount ++;
 				
 				bool isColliding = IsColliding;
 				
@@ -58,7 +58,7 @@ namespace App.Game.Triggers
 			{
 				bool wasColliding = IsColliding;
 				
-				IsCollidingCount --;
+				CollidingCount --;
 				
 				bool isColliding = IsColliding;
 				
