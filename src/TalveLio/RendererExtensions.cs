@@ -15,7 +15,7 @@ namespace TalveLio
             // position.
             if (bounds.size == Vector3.zero)
             {
-                // If the object doesn't have a size the bounds center will be vector3.Zero
+                // If the object doesn't have a size the bounds center will be Vector3.zero
                 // Fall back to using the object's position as the bounds center
                 bounds.center = renderer.GetComponent<Transform>().position;
             }

@@ -1,7 +1,7 @@
 namespace Newtonsoft.Json.ObservableSupport
 {
     /// <summary>
-    /// When an AddingNew is requested on an IBindingObject.
+    /// When an AddingNew is requested on an IBindingList.
     /// </summary>
     /// <param name="sender"></param>
     /// <param name="e">The created instance of the new type that would be added.</param>
